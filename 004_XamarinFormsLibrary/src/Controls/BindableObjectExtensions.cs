@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading.Tasks;
+using XamarinFormsLibrary.Extensions;
+using Xamarin.Forms;
+
+namespace XamarinFormsLibrary.Controls
+{
+    /// <summary>
+    /// методы расширения для BindableObject
+    /// </summary>
+    public static class BindableObjectExtensions
+    {
+        /// <summary>
+        ///  метод безопасного приведения для GetValue
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="val"></param>
+        /// <param name="property"></param>
+        /// <returns></returns>
+        public static T GetValue<T>(this BindableObject val, BindableProperty property)
+        {
+            object Val = val.GetValue(property);
+            if (Val is T)
+            {
+                return (T)Val;
+            }
+            else
+            {
+                return default(T);
+            }
+        }
+
+        /// <summary>
+        ///  отключение кнопок на определенное время
+        /// </summary>
+        /// <param name="val"></param>
+        /// <param name="miliseconds"></param>
+        public static void DisabledForTime(this BindableObject val, int miliseconds)
+        {
+            var control = val as VisualElement;
+            if (control != null)
+            {
+                control.IsEnabled = false;
+                Task.Run(async () =>
+                {
+                    await Task.Delay(miliseconds);
+                    control.IsEnabled = true;
+                });
+            }
+        }
+
+        /// <summary>
+        /// поиск дочернего элемента по имени
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="parent"></param>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        public static T GetTemplateChild<T>(this Element parent, string name) where T : Element
+        {
+            if (parent == null || name.IsNullOrEmpty())
+            {
+                return default(T);
+            }
+            var templatedParent = parent as Element;
+            T child = templatedParent.FindByName<T>(name);
+            if (child != null)
+            {
+                return child;
+            }
+
+            foreach (var visualChild in parent.FindVisualChildren<Element>(false))
+            {
+                var resultChild = visualChild.GetTemplateChild<T>(name);
+                if (resultChild != null)
+                {
+                    return resultChild;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// возвращает все подчиненные элементы
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="element"></param>
+        /// <param name="recursive"></param>
+        /// <returns></returns>
+        public static IEnumerable<T> FindVisualChildren<T>(this Element element, bool recursive = true) where T : Element
+        {
+            if (element != null)
+            {
+                var PI = element.GetType().GetProperty("LogicalChildrenInternal",
+                  System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+                if (PI != null)
+                {
+                    var logicaChildren = (IEnumerable<Element>)PI.GetValue(element);
+                    foreach (Element child in logicaChildren )
+                    {
+                        if (child != null && child is T)
+                        {
+                            yield return (T)child;
+                        }
+
+                        if (recursive)
+                        {
+                            foreach (T childOfChild in child.FindVisualChildren<T>(true))
+                            {
+                                yield return childOfChild;
+                            }
+                        }
+                    }
+                }
+
+            }
+        }
+
+
+        /// <summary>
+        /// быстрый доступ к ресурсам приложения
+        /// </summary>
+        /// <param name="element"></param>
+        /// <returns></returns>
+        public static ResourceDictionary GetAppResources(this BindableObject element)
+        {
+            return Application.Current.Resources;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using Android.Graphics;
+using Android.OS;
+using AndroidX.AppCompat.Widget;
+using Android.Widget;
+using XamarinFormsLibrary.Extensions;
+using Xamarin.Forms.Platform.Android;
+using ResolutionGroupName = XamarinFormsLibrary.Effects;
+using ChangeColor = XamarinFormsLibrary.Droid.Effects;
+using Android.Runtime;
+
+namespace XamarinFormsLibrary.Droid.Effects
+{
+    [Preserve(AllMembers = true)]
+    public class ChangeColorSwitchEffect : 
+        global::Xamarin.Forms.Platform.Android.PlatformEffect
+    {
+        private Color _trueColor;
+        private Color _falseColor;
+        private Color _thumbColor;
+
+        protected override void OnAttached()
+        {
+            var OSVersion = (int)Build.VERSION.SdkInt;
+
+            if (OSVersion >= 16)
+            {
+                _thumbColor = Element.GetValue(ResolutionGroupName.ChangeColorSwitchEffect.ThumbColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                _falseColor = Element.GetValue(ResolutionGroupName.ChangeColorSwitchEffect.FalseColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                _trueColor = Element.GetValue(ResolutionGroupName.ChangeColorSwitchEffect.TrueColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                Control.ThumbDrawable.SetColorFilter(_thumbColor, PorterDuff.Mode.Multiply);
+                Control.CheckedChange += OnCheckedChange;
+                SetColor(Control.Checked);
+            }
+        }
+
+
+        protected override void OnDetached()
+        {
+            var OSVersion = (int)Build.VERSION.SdkInt;
+
+            if (OSVersion >= 16)
+            {
+                Control.CheckedChange -= OnCheckedChange;
+            }
+        }
+
+
+        public SwitchCompat Control => base.Control as SwitchCompat;
+        
+
+        void OnCheckedChange(object sender, CompoundButton.CheckedChangeEventArgs checkedChangeEventArgs)
+        {
+            SetColor(checkedChangeEventArgs.IsChecked);
+        }
+
+
+        void SetColor(bool state)
+        {
+            Control.TrackDrawable.SetColorFilter(state ? _trueColor : _falseColor, PorterDuff.Mode.Multiply);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using Android.Graphics;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using XamarinFormsLibrary.Extensions;
+using Xamarin.Forms.Platform.Android;
+using ResolutionGroupName = XamarinFormsLibrary.Effects;
+using DroidEffects = XamarinFormsLibrary.Droid.Effects;
+
+namespace XamarinFormsLibrary.Droid.Effects
+{
+    public class StatusBarEffect : 
+        global::Xamarin.Forms.Platform.Android.PlatformEffect
+    {
+        protected override void OnAttached()
+        {
+            var OSVersion = (int)Build.VERSION.SdkInt;
+
+            if (OSVersion >= 21)
+            {
+                var effect = (ResolutionGroupName.StatusBarEffect)Element.Effects.FirstOrDefault(e => e is ResolutionGroupName.StatusBarEffect);
+
+                if (effect != null)
+                {                        
+                    var colors = Element.GetValue(ResolutionGroupName.StatusBarEffect.BackgroundColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                    var currentWindow = GetCurrentWindow();
+                    currentWindow?.SetStatusBarColor(colors);
+                }
+            }
+        }
+
+
+        protected override void OnDetached()
+        {
+        }
+
+        private Window GetCurrentWindow()
+        {
+            var window = TcApp.Current.Locator.GetInstance<Window>();
+            if (window != null)
+            {
+                window.ClearFlags(WindowManagerFlags.TranslucentStatus);
+                window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
+                return window;
+            }
+            return null;
+        }
+    }
+}
