@@ -6,6 +6,7 @@
 using XamarinFormsLibrary.Services;
 using Xamarin.Forms;
 using Xamarin.Essentials;
+using System.Linq;
 
 namespace XamarinFormsLibrary.Extensions
 {
@@ -93,5 +94,14 @@ namespace XamarinFormsLibrary.Extensions
                 }
             }
         }
+
+        /// <summary>
+        /// The element's first effect of type T, or null, also for a null element.
+        /// </summary>
+        public static T GetSafeEffect<T>(this VisualElement view) where T : Effect
+            => view?.Effects.OfType<T>().FirstOrDefault();
+
+        public static T GetSafeBehavior<T>(this VisualElement view) where T : Behavior
+            => view?.Behaviors.OfType<T>().FirstOrDefault();
     }
 }

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace XamarinFormsLibrary.Pages {
-    [XamlFilePath("Pages/LoadingModalPageStyles.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoadingModalPageStyles : ResourceDictionary {
         public LoadingModalPageStyles () {

@@ -14,7 +14,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace XamarinFormsLibrary.Pages {
-    [XamlFilePath ("Pages/MessageModalPage.xaml")]
     [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class MessageModalPage : BasePopupPage {
 

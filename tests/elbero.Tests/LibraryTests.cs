@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Xamarin.Forms;
+using XamarinFormsLibrary.Behaviours;
+using XamarinFormsLibrary.Behaviours.Validators;
+using XamarinFormsLibrary.Common;
+using Xunit;
+
+namespace elbero.Tests
+{
+    public class LibraryTests
+    {
+        [Fact]
+        public void BussyCommandRefusesToRunWhileBusy()
+        {
+            var runs = new List<bool>();
+            BussyCommand<bool> field = null;
+            var command = BussyCommand.CreateOrGet(ref field, value => runs.Add(value));
+
+            Assert.Same(command, BussyCommand.CreateOrGet(ref field, value => { }));
+            command.IsBussy = true;
+            Assert.False(command.CanExecute(null));
+            command.Execute(true);
+            command.IsBussy = false;
+            command.Execute("false");
+
+            Assert.Equal(new[] { false }, runs);
+        }
+
+        [Fact]
+        public void RequiredValidationMarksAnEmptyEntryInvalid()
+        {
+            var entry = new Entry();
+            var validation = new ValidationBehavior { PropertyName = nameof(Entry.Text) };
+            validation.Validators.Add(new RequiredValidator());
+            entry.Behaviors.Add(validation);
+
+            Assert.False(validation.IsValid);
+            Assert.Equal("This field is required", validation.Message);
+
+            entry.Text = "Madrid";
+            Assert.True(validation.IsValid);
+            Assert.Equal("", validation.Message);
+        }
+    }
+}
