@@ -154,7 +154,7 @@ namespace elbero.Services.Sevices
 
         public Task<RecomendacionResponse> GetRecomendaciones()
         {
-            return GetDataAsync(URL_JSON);
+            return GetDataAsync(ServerUrl(URL_JSON));
         }
 
         /// <summary>
@@ -162,7 +162,17 @@ namespace elbero.Services.Sevices
         /// </summary>
         public async Task GetUrlExamen()
         {
-            Url = await GetUrlAsync(URL_EXAMS);
+            Url = await GetUrlAsync(ServerUrl(URL_EXAMS));
+        }
+
+        /// <summary>
+        /// The setting ELBERO_SERVER (an environment variable, such as http://127.0.0.1:8765) puts
+        /// another server in place of the default one; the path stays the same.
+        /// </summary>
+        private static string ServerUrl(string url)
+        {
+            var server = Environment.GetEnvironmentVariable("ELBERO_SERVER");
+            return server.IsNullOrEmpty() ? url : new Uri(new Uri(server), new Uri(url).PathAndQuery).ToString();
         }
 
 
