@@ -81,7 +81,7 @@ namespace elbero.Core.Helpers
         /// Wraps a stored question for an exam. Each RespuestaExamen copies Correcta and
         /// Seleccionada from its Respuesta at this moment, and keeps a reference to that Respuesta.
         /// </summary>
-        public static PreguntaExamen PreguntaToPreguntaExamen(Pregunta pregunta)
+        public static PreguntaExamen PreguntaToPreguntaExamen(this Pregunta pregunta)
         {
             PreguntaExamen preguntaExamen = new PreguntaExamen();
             preguntaExamen.Pregunta = pregunta;

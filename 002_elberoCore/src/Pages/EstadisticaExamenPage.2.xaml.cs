@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace elbero.Core.Pages
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EstadisticaExamenPage : CustomPage
 	{
 		private DataTemplate CreateEstadisticaTemplate()
@@ -28,6 +27,17 @@ namespace elbero.Core.Pages
 
 				return new ViewCell { View = layout };
 			});
+		}
+
+		private object LoadDataTemplate() => CreateEstadisticaTemplate().CreateContent();
+
+		/// <summary>
+		/// The tap has already set PruebaSelected; clearing the list's selection lets the same row
+		/// be tapped again.
+		/// </summary>
+		private void Handle_ItemTapped(object sender, ItemTappedEventArgs e)
+		{
+			((ListView)sender).SelectedItem = null;
 		}
 
 		private Label CreateEstadisticaLabel(string path, LayoutOptions horizontalOptions)

@@ -1,9 +1,7 @@
 using elbero.Core.CustomRenderer;
 using elbero.Core.ViewModels;
-using Telerik.XamarinForms.DataVisualization.Chart;
 using Telerik.XamarinForms.Input;
 using XamarinFormsLibrary.i18n;
-using XamarinFormsLibrary.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,7 +4,6 @@ using System;
 using Telerik.XamarinForms.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using XamarinFormsLibrary.ExtendedControls;
 using XamarinFormsLibrary.Pages;
 
 namespace elbero.Core.Pages

@@ -11,15 +11,8 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace elbero.Core.Styles
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MainTheme : ResourceDictionary
 	{
-		public MainTheme()
-		{
-			// Loads the XAML so its styles exist before FindStyle is called.
-			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(MainTheme));
-		}
-
 		internal DataTemplate CreateIncorrectAnswerTemplate()
 		{
 			// The factory runs once per row, so every row gets its own layout, frame and labels.

@@ -4,14 +4,8 @@ using FFImageLoading.Svg.Forms;
 
 namespace elbero.Core.Styles
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainTheme : ResourceDictionary
     {
-        public MainTheme()
-        {            
-            
-        }
-
         /// <summary>
         /// Builds one question item whose label shows the bound item's "Texto". The style keys must
         /// exist in this dictionary, or the indexer throws KeyNotFoundException.

@@ -7,14 +7,8 @@ using XamarinFormsLibrary.i18n;
 
 namespace elbero.Core.Styles
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainTheme : ResourceDictionary
     {
-        public MainTheme()
-        {
-            InitializeComponent();
-        }
-
         void ToggleButton_StateChanged(object sender, StateChangedEventArgs e)
         {
             foreach (var item in RadioButtonsManager.GetGroupButtons("radiobuttonsSextantesBloquesPergamino"))

@@ -3,10 +3,12 @@ using Xamarin.Forms.Xaml;
 
 namespace elbero.Core.Styles
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainTheme : ResourceDictionary
     {
-        public MainTheme()
+        /// <summary>
+        /// The templates built in code, added by the constructor after the XAML's resources.
+        /// </summary>
+        void AddTemplates()
         {
             // Each factory lambda runs once per instantiated item, so every option gets its own
             // layout, icon and label; the style lookups happen at that point, not in the
@@ -78,6 +80,19 @@ namespace elbero.Core.Styles
             this.Add("FormsTelerik_RadioButton_Template", templateRespuestaContainer);
             this.Add("FormsTelerik_RadioButton_Container_Template", templateColorContainer);
             this.Add("CUSTOM_NAV_BAR_TITLE", templateNavBarTitle);
+            this.Add("NavigationBarTemplate", new ControlTemplate(templateNavBarTitle.CreateContent));
+            this.Add("CustomExamenItemTemplateSelector", new Converters.CustomExamenItemTemplateSelector
+            {
+                TemplateCabecera = new DataTemplate(CreateNumeroPreguntaView),
+                TemplateCabeceraAcierto = new DataTemplate(LoadNumeroPreguntaTemplate),
+                TemplateCabeceraError = CreateIncorrectAnswerTemplate(),
+                TemplatePregunta = new DataTemplate(LoadPreguntaTemplate),
+                TemplateRespuesta = new DataTemplate(LoadRespuestaTemplate),
+                TemplateRespuestaAcierto = RespuestaCorrectaTemplate,
+                TemplateRespuestaError = RespuestaIncorrectaTemplate,
+                TemplateRespuestaRevision = templateRespuestaContainer,
+                TemplateFinal = templateColorContainer
+            });
         }
     }
 }

@@ -4,13 +4,13 @@ using Xamarin.Forms.Xaml;
 namespace elbero.Core.Styles
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Styles\\MainTheme.xaml")]
     public partial class MainTheme : ResourceDictionary
     {
         public MainTheme()
         {
             // Loads the styles from the XAML; without it the dictionary stays empty.
             InitializeComponent();
+            AddTemplates();
         }
     }
 }

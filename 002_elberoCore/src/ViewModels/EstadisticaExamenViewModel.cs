@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight;
 using elbero.Core.Common;
+using elbero.Core.Helpers;
 using elbero.Core.Models;
 using elbero.Core.Services;
 using elbero.Core.Services.Sqlite;

@@ -11,7 +11,6 @@ using elbero.Core.Helpers;
 using elbero.Core.i18n;
 using elbero.Core.Models;
 using elbero.Core.Services;
-using elbero.Core.Services.Http;
 using elbero.Core.Services.Sqlite;
 using XamarinFormsLibrary.Common;
 
@@ -413,7 +412,7 @@ namespace elbero.Core.ViewModels
             }
             // Marks exactly one answer per question as selected and all its siblings as
             // unselected.
-            listaME.ForEach(item => item.Estado = respuestaItem.RespuestaId == item.RespuestaId ? EstadoRespuesta.selected : EstadoRespuesta.unselect);
+            listaME.ForEach(item => item.Estado = respuestaItem.RespuestaId == item.RespuestaId ? EstadoRespuesta.selected : EstadoRespuesta.unselected);
 
             // Mirrors the choice onto the exam model, which is what grading reads; the list items
             // only drive the display.

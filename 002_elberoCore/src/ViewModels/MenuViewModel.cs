@@ -1,10 +1,9 @@
 using System;
 using System.Windows.Input;
+using elbero.Core.Helpers;
 using elbero.Core.Services;
 using Xamarin.Essentials;
 using XamarinFormsLibrary.Common;
-using XamarinFormsLibrary.WithoutTelerik.Common;
-using XamarinFormsLibrary.WithoutTelerik.Services;
 
 namespace elbero.Core.ViewModels
 {

@@ -1,4 +1,5 @@
 using elbero.Core.Common;
+using elbero.Core.Helpers;
 using elbero.Core.Models;
 using elbero.Core.Services;
 using System.Collections.Generic;
