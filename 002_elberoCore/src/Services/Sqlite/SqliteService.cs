@@ -21,14 +21,11 @@ namespace elbero.Core.Services.Sqlite
 
             _sqlCon = new SQLiteAsyncConnection(dbPath);
 
-            // Not awaited, so table creation may still be running when the first query is issued.
-            InitDatabaseAsync();
+            // Waited for, so the tables exist before the first query is issued.
+            InitDatabaseAsync().Wait();
         }
 
-        /// <summary>
-        /// async void: exceptions from table creation are not observable by the caller.
-        /// </summary>
-        public async void InitDatabaseAsync()
+        public async Task InitDatabaseAsync()
         {
             await _sqlCon.CreateTableAsync<Prueba>().ConfigureAwait(false);
             await _sqlCon.CreateTableAsync<Pregunta>().ConfigureAwait(false);
