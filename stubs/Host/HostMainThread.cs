@@ -35,20 +35,28 @@ namespace elbero.Host
         }
 
         /// <summary>
-        /// Makes this thread the main thread and runs the posted work until done says so, or
-        /// until the timeout passes with nothing to run. False when it timed out.
+        /// Makes this thread the main thread and runs the work posted to it. Each time none has
+        /// come for the quiet time, idle runs; the loop ends when idle returns false.
         /// </summary>
-        public static bool Run(Func<bool> done, TimeSpan timeout)
+        public static void Run(Func<bool> idle, TimeSpan quiet)
         {
+            var previous = Current;
             _thread = Thread.CurrentThread;
             SetSynchronizationContext(Context);
-            while (!done())
+            try
             {
-                if (!Queue.TryTake(out var action, timeout))
-                    return false;
-                action();
+                while (true)
+                {
+                    if (Queue.TryTake(out var action, quiet))
+                        action();
+                    else if (!idle())
+                        return;
+                }
             }
-            return true;
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
         }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Android platform that Forms.Init installs: the main thread is HostMainThread,
  * timers tick on it, sizes and colours are plain values, and an address to open is printed.
- * Nothing is rendered, so a native size is zero.
+ * Nothing is rendered, so a native size is zero, and the system's own styles are none.
  */
 using System;
 using System.IO;
@@ -78,5 +78,10 @@ namespace elbero.Host
 
             protected override void DisableTimer() => _timer?.Dispose();
         }
+    }
+
+    public class HostSystemResources : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 }

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using elbero.Host;
+using GalaSoft.MvvmLight.Ioc;
+
+namespace elbero.Tests
+{
+    /// <summary>
+    /// Starts the app as stubs/Host does, in a folder of its own, and drives it through the
+    /// Host's screen on this thread.
+    /// </summary>
+    public sealed class HostApp
+    {
+        public HostApp(string home = null)
+        {
+            Home = home ?? Path.Combine(Path.GetTempPath(), "elbero-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("ELBERO_HOME", Home);
+            SimpleIoc.Default.Reset();
+            HostMainThread.Post(() => Screen = Program.Start(Output));
+            Settle();
+        }
+
+        public string Home { get; }
+
+        /// <summary>
+        /// All that the screen has shown.
+        /// </summary>
+        public StringWriter Output { get; } = new StringWriter();
+
+        public HostScreen Screen { get; private set; }
+
+        /// <summary>
+        /// Runs the app until its screen has settled and the condition holds, 20 seconds at most.
+        /// </summary>
+        public void Settle(Func<bool> until = null)
+        {
+            var deadline = DateTime.Now.AddSeconds(20);
+            HostMainThread.Run(() => Screen == null || Screen.Update() || (until?.Invoke() == false && DateTime.Now < deadline),
+                               TimeSpan.FromMilliseconds(200));
+        }
+
+        /// <summary>
+        /// Types the number of the first entry whose text starts with the given one.
+        /// </summary>
+        public void Tap(string text)
+        {
+            var entry = Regex.Matches(Screen.Text, @"^\[(\d+)\] (.*)$", RegexOptions.Multiline)
+                             .First(m => m.Groups[2].Value.StartsWith(text, StringComparison.Ordinal));
+            Type(entry.Groups[1].Value);
+        }
+
+        public void Type(string line)
+        {
+            HostMainThread.Post(() => Screen.Input(line));
+            Settle();
+        }
+    }
+}
