@@ -42,12 +42,12 @@ namespace elbero.Tests
         }
 
         /// <summary>
-        /// Types the number of the first entry whose text starts with the given one.
+        /// Types the number of the first entry of the screen with that text.
         /// </summary>
         public void Tap(string text)
         {
             var entry = Regex.Matches(Screen.Text, @"^\[(\d+)\] (.*)$", RegexOptions.Multiline)
-                             .First(m => m.Groups[2].Value.StartsWith(text, StringComparison.Ordinal));
+                             .First(m => m.Groups[2].Value == text);
             Type(entry.Groups[1].Value);
         }
 

@@ -1,0 +1,57 @@
+using System.Linq;
+using elbero.Core.Models;
+using elbero.Core.Pages;
+using elbero.Core.Services.Sqlite;
+using elbero.Core.ViewModels;
+using Xunit;
+
+namespace elbero.Tests
+{
+    [Collection(nameof(ExamServer))]
+    public class ExamTests
+    {
+        static HostApp StartAtTheMenu()
+        {
+            var app = new HostApp();
+            app.Settle(() => app.Screen.Current is MenuPage);
+            app.Tap("Aceptar");
+            return app;
+        }
+
+        [Fact]
+        public void AnExamIsAnsweredEndedSavedScoredAndReviewed()
+        {
+            var app = StartAtTheMenu();
+            app.Tap("Prueba");
+            var examen = (ExamenViewModel)app.Screen.Current.BindingContext;
+            var banco = elbero.App.Current.Locator.GetInstance<ISqliteService>().GetAllPrueba().Result.Preguntas.SelectMany(p => p.Respuestas).ToDictionary(r => r.Id);
+            var respuestas = examen.ExamenItemsTarea.Where(i => i.TipoExamenItem == TipoExamenItem.Respuesta).Select(i => banco[i.RespuestaId]).ToList();
+            var correctas = respuestas.Where(r => r.Correcta).Select(r => r.Texto).ToList();
+            var incorrecta = respuestas.First(r => !r.Correcta).Texto;
+
+            app.Tap(incorrecta);
+            correctas.ForEach(app.Tap);
+            Assert.Contains("3/3", app.Screen.Text);
+            app.Tap("(right.svg)");
+            Assert.Contains("Tarea 2", app.Screen.Text);
+            app.Tap("(left.svg)");
+            app.Tap("Fin del examen");
+            Assert.Contains("Le quedan 22 preguntas sin responder", app.Screen.Text);
+            app.Tap("Aceptar");
+
+            Assert.IsType<PreguntasResultadoPage>(app.Screen.Current);
+            Assert.Contains("NO APTO", app.Screen.Text);
+            Assert.Contains("Tarea 1 | 3/3", app.Screen.Text);
+            Assert.Contains("Tarea 2 | 0/3", app.Screen.Text);
+            var guardado = Assert.Single(elbero.App.Current.Locator.GetInstance<ISqliteService>().GetAllExamenByTipo(TipoExamen.SimulacionExamen).Result);
+            Assert.Equal((3, 11, false), (guardado.NumOk, guardado.NumKo, guardado.Apto));
+
+            app.Tap("Revisar respuestas");
+            Assert.IsType<RevisarExamenPage>(app.Screen.Current);
+            app.Tap("(close.svg)");
+            Assert.IsType<PreguntasResultadoPage>(app.Screen.Current);
+            app.Tap("Menú principal");
+            Assert.IsType<MenuPage>(app.Screen.Current);
+        }
+    }
+}
