@@ -53,5 +53,32 @@ namespace elbero.Tests
             app.Tap("Menú principal");
             Assert.IsType<MenuPage>(app.Screen.Current);
         }
+    
+        [Fact]
+        public void PracticeQuestionsAreCheckedScoredAndReviewed()
+        {
+            var app = StartAtTheMenu();
+            app.Tap("Preguntas");
+            var preguntas = (PreguntasViewModel)app.Screen.Current.BindingContext;
+
+            app.Tap(preguntas.PreguntaActual.RespuestasExamen.First(r => !r.Correcta).Respuesta.Texto);
+            app.Tap("Comprobar");
+            Assert.Contains("Incorrecta", app.Screen.Text);
+            app.Tap("Siguiente");
+            app.Tap("Comprobar");
+            Assert.DoesNotContain("Correcta", app.Screen.Text);
+            app.Tap(preguntas.PreguntaActual.RespuestasExamen.First(r => r.Correcta).Respuesta.Texto);
+            app.Tap("Comprobar");
+            Assert.Contains("Correcta", app.Screen.Text);
+            app.Tap("Finalizar");
+
+            Assert.IsType<PreguntasResultadoPage>(app.Screen.Current);
+            Assert.Contains("Aciertos: 1/2", app.Screen.Text);
+            app.Tap("Revisar respuestas");
+            Assert.IsType<RevisarPreguntasPage>(app.Screen.Current);
+            app.Tap("(close.svg)");
+            app.Tap("Menú principal");
+            Assert.IsType<MenuPage>(app.Screen.Current);
+        }
     }
 }

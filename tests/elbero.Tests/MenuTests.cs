@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using elbero.Core.Pages;
+using Xunit;
+
+namespace elbero.Tests
+{
+    [Collection(nameof(ExamServer))]
+    public class MenuTests
+    {
+        [Fact]
+        public void TheMenuAsksForCookiesOnceShowsTheNewMarkAndOpensTheLegalPages()
+        {
+            var app = new HostApp();
+            app.Settle(() => app.Screen.Current is MenuPage);
+            Assert.Contains("Utilizamos cookies", app.Screen.Text);
+            Assert.Contains("(nuevo.svg)", app.Screen.Text);
+
+            var printed = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                app.Tap("Aviso legal");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("[open https://legal-info.example/es/app-ccse-nacionalidad-espanola-informacion-legal]", printed.ToString());
+
+            app.Tap("Aceptar");
+            Assert.DoesNotContain("Utilizamos cookies", app.Screen.Text);
+            var again = new HostApp(app.Home);
+            again.Settle(() => again.Screen.Current is MenuPage);
+            Assert.DoesNotContain("Utilizamos cookies", again.Screen.Text);
+            Assert.Contains("[1] Prueba", again.Screen.Text);
+        }
+    }
+}
