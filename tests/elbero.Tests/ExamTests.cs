@@ -10,18 +10,10 @@ namespace elbero.Tests
     [Collection(nameof(ExamServer))]
     public class ExamTests
     {
-        static HostApp StartAtTheMenu()
-        {
-            var app = new HostApp();
-            app.Settle(() => app.Screen.Current is MenuPage);
-            app.Tap("Aceptar");
-            return app;
-        }
-
         [Fact]
         public void AnExamIsAnsweredEndedSavedScoredAndReviewed()
         {
-            var app = StartAtTheMenu();
+            var app = HostApp.AtTheMenu();
             app.Tap("Prueba");
             var examen = (ExamenViewModel)app.Screen.Current.BindingContext;
             var banco = elbero.App.Current.Locator.GetInstance<ISqliteService>().GetAllPrueba().Result.Preguntas.SelectMany(p => p.Respuestas).ToDictionary(r => r.Id);
@@ -57,7 +49,7 @@ namespace elbero.Tests
         [Fact]
         public void PracticeQuestionsAreCheckedScoredAndReviewed()
         {
-            var app = StartAtTheMenu();
+            var app = HostApp.AtTheMenu();
             app.Tap("Preguntas");
             var preguntas = (PreguntasViewModel)app.Screen.Current.BindingContext;
 

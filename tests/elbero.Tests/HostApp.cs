@@ -22,6 +22,17 @@ namespace elbero.Tests
             Settle();
         }
 
+        /// <summary>
+        /// A new user's app at the menu, the cookie notice accepted.
+        /// </summary>
+        public static HostApp AtTheMenu()
+        {
+            var app = new HostApp();
+            app.Settle(() => app.Screen.Current is Core.Pages.MenuPage);
+            app.Tap("Aceptar");
+            return app;
+        }
+
         public string Home { get; }
 
         /// <summary>
@@ -49,6 +60,25 @@ namespace elbero.Tests
             var entry = Regex.Matches(Screen.Text, @"^\[(\d+)\] (.*)$", RegexOptions.Multiline)
                              .First(m => m.Groups[2].Value == text);
             Type(entry.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// Taps the entry and gives what the device printed meanwhile (an address it opened).
+        /// </summary>
+        public string TapPrinting(string text)
+        {
+            var printed = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                Tap(text);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return printed.ToString();
         }
 
         public void Type(string line)

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using elbero.Core.Pages;
 using Xunit;
 
@@ -16,18 +15,7 @@ namespace elbero.Tests
             Assert.Contains("Utilizamos cookies", app.Screen.Text);
             Assert.Contains("(nuevo.svg)", app.Screen.Text);
 
-            var printed = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(printed);
-            try
-            {
-                app.Tap("Aviso legal");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("[open https://legal-info.example/es/app-ccse-nacionalidad-espanola-informacion-legal]", printed.ToString());
+            Assert.Contains("[open https://legal-info.example/es/app-ccse-nacionalidad-espanola-informacion-legal]", app.TapPrinting("Aviso legal"));
 
             app.Tap("Aceptar");
             Assert.DoesNotContain("Utilizamos cookies", app.Screen.Text);
