@@ -50,5 +50,24 @@ namespace elbero.Tests
             Assert.IsType<MenuPage>(app.Screen.Current);
             Assert.DoesNotContain("(nuevo.svg)", app.Screen.Text);
         }
+    
+        [Fact]
+        public void WithNothingEverDownloadedTheRecommendationsAreAnEmptyList()
+        {
+            Environment.SetEnvironmentVariable("ELBERO_SERVER", "http://127.0.0.1:9");
+            try
+            {
+                var app = HostApp.AtTheMenu();
+                Assert.DoesNotContain("(nuevo.svg)", app.Screen.Text);
+                app.Tap("Recomendaciones");
+
+                Assert.IsType<RecomendacionesPage>(app.Screen.Current);
+                Assert.DoesNotContain("[2]", app.Screen.Text);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ELBERO_SERVER", ExamServer.Address);
+            }
+        }
     }
 }
