@@ -2,7 +2,8 @@
  * Stand-in for the device's part of Xamarin.Essentials (whose netstandard build throws off a
  * device), with the members the code calls: the app's folder on this machine (ELBERO_HOME, else
  * elbero under the user's local application data), preferences kept in a file there, a display
- * the size of a phone, and a launcher that prints the address it is asked to open.
+ * the size of a phone, a launcher that prints the address it is asked to open, and no GPS, so
+ * no location is known.
  */
 using System;
 using System.Collections.Generic;
@@ -94,5 +95,14 @@ namespace Xamarin.Essentials
             Console.WriteLine($"[open {uri}]");
             return Task.CompletedTask;
         }
+    }
+
+    public class Location
+    {
+    }
+
+    public static class Geolocation
+    {
+        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult<Location>(null);
     }
 }

@@ -63,16 +63,16 @@ namespace elbero.Tests
         }
 
         /// <summary>
-        /// Taps the entry and gives what the device printed meanwhile (an address it opened).
+        /// Does the action and gives what the device printed meanwhile (an address it opened).
         /// </summary>
-        public string TapPrinting(string text)
+        public static string Printed(Action action)
         {
             var printed = new StringWriter();
             var console = Console.Out;
             Console.SetOut(printed);
             try
             {
-                Tap(text);
+                action();
             }
             finally
             {

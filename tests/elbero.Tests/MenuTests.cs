@@ -15,7 +15,7 @@ namespace elbero.Tests
             Assert.Contains("Utilizamos cookies", app.Screen.Text);
             Assert.Contains("(nuevo.svg)", app.Screen.Text);
 
-            Assert.Contains("[open https://legal-info.example/es/app-ccse-nacionalidad-espanola-informacion-legal]", app.TapPrinting("Aviso legal"));
+            Assert.Contains("[open https://legal-info.example/es/app-ccse-nacionalidad-espanola-informacion-legal]", HostApp.Printed(() => app.Tap("Aviso legal")));
 
             app.Tap("Aceptar");
             Assert.DoesNotContain("Utilizamos cookies", app.Screen.Text);

@@ -44,7 +44,7 @@ namespace elbero.Tests
             Assert.IsType<RecomendacionesPage>(app.Screen.Current);
             Assert.Contains("Las convocatorias de la prueba se publican cada mes.", app.Screen.Text);
 
-            Assert.Contains("[open http://127.0.0.1:8765/]", app.TapPrinting("Centro de exámenes"));
+            Assert.Contains("[open http://127.0.0.1:8765/]", HostApp.Printed(() => app.Tap("Centro de exámenes")));
 
             app.Tap("(close.svg)");
             Assert.IsType<MenuPage>(app.Screen.Current);

@@ -1,0 +1,32 @@
+using System.IO;
+using System.Text;
+using elbero.Core.Pages;
+using XamarinFormsLibrary.Services;
+using Xunit;
+
+namespace elbero.Tests
+{
+    [Collection(nameof(ExamServer))]
+    public class LibraryServiceTests
+    {
+        [Fact]
+        public void TheLocatorJoinsTheLibraryServicesOnThisMachine()
+        {
+            var app = new HostApp();
+            app.Settle(() => app.Screen.Current is MenuPage);
+            var locator = elbero.App.Current.Locator;
+
+            var encryption = locator.GetInstance<EncryptionService>();
+            const string key = "0123456789ABCDEFFEDCBA987654321089ABCDEF01234567";
+            var cifrado = encryption.TripleDesEncrypt("hola", key);
+            Assert.NotEqual("hola", cifrado);
+            Assert.StartsWith("hola", encryption.TripleDesDecrypt(cifrado, key));
+
+            Assert.False(locator.GetInstance<GpsService>().IsLocationAvailable);
+            Assert.Equal(PermissionStatus.Granted, locator.GetInstance<PermissionsService>().CheckPermissionStatusAsync(Permission.Location).Result);
+            Assert.Contains("[open https://example.org/]", HostApp.Printed(() => locator.GetInstance<ExternalAppsService.ExternalAppWeb>().Open("https://example.org/").Wait()));
+            var path = locator.GetInstance<FileManagerService>().SaveFileAsync("nota.txt", new MemoryStream(Encoding.UTF8.GetBytes("apto"))).Result;
+            Assert.Equal("apto", File.ReadAllText(path));
+        }
+    }
+}
