@@ -1,10 +1,10 @@
 /*
  * Stand-in for the device's screen and touch. It does the renderer's part of a page's life (the
- * page on top of the navigation appears, the one it covers disappears) and, after each change,
- * shows the open dialog or the current page as text: its title, labels, pictures' names, a
- * running activity as (...), and numbered buttons, tappable views and list items. A typed
- * number taps that entry (or answers the dialog), b goes back as the device's back button does,
- * q quits.
+ * page on top of the navigation appears, the one it covers disappears) and, after each change
+ * (of page, of dialog, a loading that starts or ends, a typed command), shows the open dialog
+ * or the current page as text: its title, labels, pictures' names, a running activity as (...),
+ * and numbered buttons, tappable views and list items. A typed number taps that entry (or
+ * answers the dialog), b goes back as the device's back button does, q quits.
  */
 using System;
 using System.Collections.Generic;
@@ -24,6 +24,7 @@ namespace elbero.Host
         StringBuilder _text = new StringBuilder();
         Page _shown;
         object _printed;
+        string _loading;
         bool _input;
         bool _settling;
 
@@ -68,7 +69,7 @@ namespace elbero.Host
             }
 
             var showing = (object)_dialogs.Pending ?? Current;
-            if (showing != _printed || _input)
+            if (showing != _printed || _input || _dialogs.LoadingTitle != _loading)
                 return Show();
             if (!_settling)
                 return false;
@@ -105,6 +106,7 @@ namespace elbero.Host
             if (showing == null)
                 return false;
             _printed = showing;
+            _loading = _dialogs.LoadingTitle;
             _input = false;
             _text = new StringBuilder();
             _taps.Clear();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Acr.UserDialogs;
 using elbero.Host;
 using GalaSoft.MvvmLight.Ioc;
 
@@ -43,13 +44,14 @@ namespace elbero.Tests
         public HostScreen Screen { get; private set; }
 
         /// <summary>
-        /// Runs the app until its screen has settled and the condition holds, 20 seconds at most.
+        /// Runs the app until its screen has settled, no loading is shown and the condition holds,
+        /// 20 seconds at most.
         /// </summary>
         public void Settle(Func<bool> until = null)
         {
             var deadline = DateTime.Now.AddSeconds(20);
-            HostMainThread.Run(() => Screen == null || Screen.Update() || (until?.Invoke() == false && DateTime.Now < deadline),
-                               TimeSpan.FromMilliseconds(200));
+            bool Waiting() => (until?.Invoke() == false || ((HostUserDialogs)UserDialogs.Instance).LoadingTitle != null) && DateTime.Now < deadline;
+            HostMainThread.Run(() => Screen == null || Screen.Update() || Waiting(), TimeSpan.FromMilliseconds(300));
         }
 
         /// <summary>
