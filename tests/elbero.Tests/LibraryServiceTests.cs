@@ -1,6 +1,8 @@
 using System.IO;
 using System.Text;
 using elbero.Core.Pages;
+using elbero.Host;
+using XamarinFormsLibrary.Pages;
 using XamarinFormsLibrary.Services;
 using Xunit;
 
@@ -27,6 +29,28 @@ namespace elbero.Tests
             Assert.Contains("[open https://example.org/]", HostApp.Printed(() => locator.GetInstance<ExternalAppsService.ExternalAppWeb>().Open("https://example.org/").Wait()));
             var path = locator.GetInstance<FileManagerService>().SaveFileAsync("nota.txt", new MemoryStream(Encoding.UTF8.GetBytes("apto"))).Result;
             Assert.Equal("apto", File.ReadAllText(path));
+        }
+    
+        [Fact]
+        public void TheMessagePageGivesTheButtonPressedAndBackCancels()
+        {
+            var app = new HostApp();
+            app.Settle(() => app.Screen.Current is MenuPage);
+            bool? respuesta = null;
+
+            HostMainThread.Post(() => _ = MessageModalPage.Show("Aviso", "¿Seguro?", "Sí", "No", r => respuesta = r));
+            app.Settle();
+            Assert.IsType<MessageModalPage>(app.Screen.Current);
+            Assert.Contains("¿Seguro?", app.Screen.Text);
+            app.Tap("Sí");
+            Assert.True(respuesta);
+            Assert.IsType<MenuPage>(app.Screen.Current);
+
+            HostMainThread.Post(() => _ = MessageModalPage.Show("Aviso", "¿Seguro?", "Sí", "No", r => respuesta = r));
+            app.Settle();
+            app.Type("b");
+            Assert.False(respuesta);
+            Assert.IsType<MenuPage>(app.Screen.Current);
         }
     }
 }
