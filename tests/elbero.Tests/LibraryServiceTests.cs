@@ -14,8 +14,7 @@ namespace elbero.Tests
         [Fact]
         public void TheLocatorJoinsTheLibraryServicesOnThisMachine()
         {
-            var app = new HostApp();
-            app.Settle(() => app.Screen.Current is MenuPage);
+            var app = HostApp.AtTheMenu();
             var locator = elbero.App.Current.Locator;
 
             var encryption = locator.GetInstance<EncryptionService>();
@@ -34,8 +33,7 @@ namespace elbero.Tests
         [Fact]
         public void TheMessagePageGivesTheButtonPressedAndBackCancels()
         {
-            var app = new HostApp();
-            app.Settle(() => app.Screen.Current is MenuPage);
+            var app = HostApp.AtTheMenu();
             bool? respuesta = null;
 
             HostMainThread.Post(() => _ = MessageModalPage.Show("Aviso", "¿Seguro?", "Sí", "No", r => respuesta = r));
@@ -50,6 +48,24 @@ namespace elbero.Tests
             app.Settle();
             app.Type("b");
             Assert.False(respuesta);
+            Assert.IsType<MenuPage>(app.Screen.Current);
+        }
+    
+        [Fact]
+        public void TheLoadingPageShowsItsMessageUntilHidden()
+        {
+            var app = HostApp.AtTheMenu();
+            LoadingModalPage loading = null;
+
+            HostMainThread.Post(async () => loading = await LoadingModalPage.Show("Descargando"));
+            app.Settle();
+            Assert.Same(loading, app.Screen.Current);
+            Assert.True(loading.IsShowing);
+            Assert.Contains("Descargando", app.Screen.Text);
+
+            HostMainThread.Post(async () => await loading.Hide());
+            app.Settle();
+            Assert.False(loading.IsShowing);
             Assert.IsType<MenuPage>(app.Screen.Current);
         }
     }
