@@ -41,5 +41,29 @@ namespace elbero.Tests
             Assert.True(validation.IsValid);
             Assert.Equal("", validation.Message);
         }
+    
+        [Fact]
+        public void AValidationGroupReportsItsInvalidField()
+        {
+            var group = new ValidationGroupBehavior();
+            new StackLayout().Behaviors.Add(group);
+            var nombre = new Entry { Text = "Ana" };
+            var ciudad = new Entry();
+            foreach (var entry in new[] { nombre, ciudad })
+            {
+                var validation = new ValidationBehavior { PropertyName = nameof(Entry.Text), Group = group };
+                validation.Validators.Add(new RequiredValidator());
+                entry.Behaviors.Add(validation);
+            }
+
+            group.Update();
+            Assert.False(group.IsValid);
+            Assert.Equal("This field is required", group.FirstMessage);
+
+            ciudad.Text = "Madrid";
+            group.Update();
+            Assert.True(group.IsValid);
+            Assert.Equal("", group.AllMessages);
+        }
     }
 }
