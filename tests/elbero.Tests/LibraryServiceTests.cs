@@ -28,6 +28,10 @@ namespace elbero.Tests
             Assert.Contains("[open https://example.org/]", HostApp.Printed(() => locator.GetInstance<ExternalAppsService.ExternalAppWeb>().Open("https://example.org/").Wait()));
             var path = locator.GetInstance<FileManagerService>().SaveFileAsync("nota.txt", new MemoryStream(Encoding.UTF8.GetBytes("apto"))).Result;
             Assert.Equal("apto", File.ReadAllText(path));
+
+            var json = locator.GetInstance<JsonService>();
+            Assert.Equal("Madrid", json.GetValueForLabel(json.ToJson(new { capital = "Madrid" }), "capital"));
+            Assert.Equal(-1, json.FromJson("no es json", -1));
         }
     
         [Fact]
