@@ -65,5 +65,19 @@ namespace elbero.Tests
             Assert.True(group.IsValid);
             Assert.Equal("", group.AllMessages);
         }
+    
+        [Fact]
+        public void AnEventRunsItsCommandAndAnUnknownEventIsRefused()
+        {
+            var entry = new Entry();
+            object parameter = null;
+            entry.Behaviors.Add(new EventToCommandBehavior { EventName = nameof(Entry.TextChanged), Command = new Command(p => parameter = p) });
+
+            entry.Text = "Sevilla";
+            Assert.Equal("Sevilla", Assert.IsType<TextChangedEventArgs>(parameter).NewTextValue);
+
+            var refused = new EventToCommandBehavior { EventName = "Pulsado" };
+            Assert.Throws<System.ArgumentException>(() => new Entry().Behaviors.Add(refused));
+        }
     }
 }
