@@ -79,5 +79,19 @@ namespace elbero.Tests
             var refused = new EventToCommandBehavior { EventName = "Pulsado" };
             Assert.Throws<System.ArgumentException>(() => new Entry().Behaviors.Add(refused));
         }
+    
+        [Fact]
+        public void FormatAndDateValidatorsCheckTheirRules()
+        {
+            var postal = new FormatValidator { Format = @"^\d{5}$" };
+            Assert.True(postal.Check("28001"));
+            Assert.False(postal.Check("28A01"));
+            Assert.False(postal.Check(""));
+
+            var fecha = new DateTimeValidator { Format = "dd/MM/yyyy" };
+            Assert.True(fecha.Check("25/12/2026"));
+            Assert.False(fecha.Check("31/02/2026"));
+            Assert.True(new DateTimeValidator { Nullable = true }.Check(""));
+        }
     }
 }
