@@ -40,6 +40,8 @@ namespace elbero.Host
                 locator.Register<DeviceService, HostDeviceService>();
                 locator.Register<PermissionsService, HostPermissionsService>();
                 locator.Register<ExternalAppsService.ExternalAppWeb, HostExternalAppWeb>();
+                locator.Register<ExternalAppsService.ExternalAppMaps, HostExternalAppMaps>();
+                locator.Register<ExternalAppsService.ExternalAppShare, HostExternalAppShare>();
             });
             var app = new App();
             Application.SetCurrentApplication(app);

@@ -3,7 +3,8 @@
  * device), with the members the code calls: the app's folder on this machine (ELBERO_HOME, else
  * elbero under the user's local application data), preferences kept in a file there, a display
  * the size of a phone, a launcher that prints the address it is asked to open, and no GPS, so
- * no location is known.
+ * no location is known. Sharing a file and composing a mail print what the device's share sheet
+ * and mail app would be handed; a file that is not there fails as on the device.
  */
 using System;
 using System.Collections.Generic;
@@ -104,5 +105,82 @@ namespace Xamarin.Essentials
     public static class Geolocation
     {
         public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult<Location>(null);
+    }
+
+    public static class ExperimentalFeatures
+    {
+        public static void Enable(params string[] featureNames)
+        {
+        }
+    }
+
+    public class FileBase
+    {
+        public FileBase(string fullPath, string contentType)
+        {
+            if (!File.Exists(fullPath))
+                throw new FileNotFoundException("No such file to hand on", fullPath);
+            FullPath = fullPath;
+            ContentType = contentType;
+        }
+
+        public string FullPath { get; }
+
+        public string ContentType { get; set; }
+    }
+
+    public class ShareFile : FileBase
+    {
+        public ShareFile(string fullPath, string contentType) : base(fullPath, contentType)
+        {
+        }
+    }
+
+    public class ShareFileRequest
+    {
+        public ShareFileRequest(ShareFile file) => File = file;
+
+        public ShareFile File { get; set; }
+    }
+
+    public static class Share
+    {
+        public static Task RequestAsync(ShareFileRequest request)
+        {
+            Console.WriteLine($"[share {request.File.FullPath} {request.File.ContentType}]");
+            return Task.CompletedTask;
+        }
+    }
+
+    public class EmailAttachment : FileBase
+    {
+        public EmailAttachment(string fullPath, string contentType) : base(fullPath, contentType)
+        {
+        }
+    }
+
+    public class EmailMessage
+    {
+        public string Subject { get; set; }
+
+        public string Body { get; set; }
+
+        public List<string> To { get; set; }
+
+        public List<string> Cc { get; set; }
+
+        public List<string> Bcc { get; set; }
+
+        public List<EmailAttachment> Attachments { get; set; } = new List<EmailAttachment>();
+    }
+
+    public static class Email
+    {
+        public static Task ComposeAsync(EmailMessage message)
+        {
+            Console.WriteLine($"[mail to {string.Join(",", message.To ?? new List<string>())}: {message.Subject}"
+                + string.Concat(message.Attachments.ConvertAll(a => " +" + Path.GetFileName(a.FullPath))) + "]");
+            return Task.CompletedTask;
+        }
     }
 }

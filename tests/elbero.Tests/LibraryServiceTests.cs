@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using elbero.Core.Pages;
@@ -34,6 +35,31 @@ namespace elbero.Tests
             Assert.Equal(-1, json.FromJson("no es json", -1));
         }
     
+        [Fact]
+        public void TheExternalAppsCallWriteShareAndNavigate()
+        {
+            var app = HostApp.AtTheMenu();
+            var apps = elbero.App.Current.Locator.GetInstance<ExternalAppsService>();
+            var informe = Path.Combine(app.Home, "informe.pdf");
+            File.WriteAllText(informe, "APTO");
+            var printed = HostApp.Printed(() =>
+            {
+                Assert.True(apps.Phone.Call("060").Result);
+                Assert.True(apps.Mail.Send("cita@example.org", "Examen", "APTO").Result);
+                Assert.True(apps.Mail.SendFile("Examen", "APTO", new List<string> { "cita@example.org" }, null, null, informe, "application/pdf").Result);
+                Assert.True(apps.Share.File(informe, "application/pdf").Result);
+                Assert.True(apps.Maps.NavigateTo("Instituto Cervantes", 40.4183, -3.6969).Result);
+            });
+
+            Assert.Contains("[open tel:060]", printed);
+            Assert.Contains("[open mailto:cita@example.org?subject=Examen&body=APTO]", printed);
+            Assert.Contains("[mail to cita@example.org: Examen +informe.pdf]", printed);
+            Assert.Contains($"[share {informe} application/pdf]", printed);
+            Assert.Contains("daddr=40.4183,-3.6969", printed);
+            Assert.False(apps.Share.File(Path.Combine(app.Home, "no.pdf"), "application/pdf").Result);
+            Assert.False(apps.Mail.SendFile("Examen", "", null, null, null, Path.Combine(app.Home, "no.pdf"), "application/pdf").Result);
+        }
+
         [Fact]
         public void TheMessagePageGivesTheButtonPressedAndBackCancels()
         {
