@@ -1,7 +1,9 @@
 using System.Resources;
 using XamarinFormsLibrary.Droid.Services;
 using XamarinFormsLibrary.Services;
-using XamarinFormsLibrary.Services.ExternalAppsService;
+using static XamarinFormsLibrary.Services.ExternalAppsService;
+
+[assembly: Xamarin.Forms.ResolutionGroupName("XamarinFormsLibrary")]
 
 namespace XamarinFormsLibrary.Droid
 {

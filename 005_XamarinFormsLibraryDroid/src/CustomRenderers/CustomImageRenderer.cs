@@ -7,6 +7,8 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 
+[assembly: ExportRenderer(typeof(Image), typeof(XamarinFormsLibrary.Droid.CustomRenderers.CustomImageRenderer))]
+
 namespace XamarinFormsLibrary.Droid.CustomRenderers
 {
     /// <summary>

@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
+[assembly: ExportRenderer(typeof(NavigationPage), typeof(XamarinFormsLibrary.Droid.CustomRenderers.CustomNavigationPageRenderer))]
+
 namespace XamarinFormsLibrary.Droid.CustomRenderers 
 {
     public class CustomNavigationPageRenderer : NavigationPageRenderer

@@ -8,6 +8,8 @@ using ResolutionGroupName = XamarinFormsLibrary.Effects;
 using ChangeColor = XamarinFormsLibrary.Droid.Effects;
 using Android.Runtime;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(ChangeColor.ChangeColorSwitchEffect), nameof(ChangeColor.ChangeColorSwitchEffect))]
+
 namespace XamarinFormsLibrary.Droid.Effects
 {
     [Preserve(AllMembers = true)]

@@ -9,6 +9,8 @@ using ResolutionGroupName = XamarinFormsLibrary.Effects;
 using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 using XamarinFormsLibrary.Controls;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(DroidEffects.ElevationEffect), nameof(DroidEffects.ElevationEffect))]
+
 namespace XamarinFormsLibrary.Droid.Effects
 {
     public class ElevationEffect : 

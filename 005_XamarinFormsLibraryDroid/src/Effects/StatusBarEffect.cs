@@ -9,6 +9,8 @@ using Xamarin.Forms.Platform.Android;
 using ResolutionGroupName = XamarinFormsLibrary.Effects;
 using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(DroidEffects.StatusBarEffect), nameof(DroidEffects.StatusBarEffect))]
+
 namespace XamarinFormsLibrary.Droid.Effects
 {
     public class StatusBarEffect : 

@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using ResolutionGroupName = XamarinFormsLibrary.Effects;
 using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(DroidEffects.WebViewEffect), nameof(DroidEffects.WebViewEffect))]
+
 namespace XamarinFormsLibrary.Droid.Effects
 {
     [Preserve(AllMembers = true)]

@@ -15,8 +15,8 @@ namespace XamarinFormsLibrary.Droid.Extensions
         /// </summary>
         public static Android.Views.View ToAndroid(this Xamarin.Forms.View view, Android.Content.Context context, Rectangle size)
         {
-            Platform.SetRenderer(view, Platform.CreateRendererWithContext(view, context));
-            var renderer = Platform.GetRenderer(view);
+            Xamarin.Forms.Platform.Android.Platform.SetRenderer(view, Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(view, context));
+            var renderer = Xamarin.Forms.Platform.Android.Platform.GetRenderer(view);
             var viewAndroid = renderer.View;
 
             renderer.Tracker.UpdateLayout();

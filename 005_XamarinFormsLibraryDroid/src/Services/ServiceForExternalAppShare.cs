@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using XamarinFormsLibrary.Extensions;
 using XamarinFormsLibrary.Services;
-using XamarinFormsLibrary.Services.ExternalAppsService;
+using static XamarinFormsLibrary.Services.ExternalAppsService;
 
 namespace XamarinFormsLibrary.Droid.Services
 {
@@ -119,7 +119,7 @@ namespace XamarinFormsLibrary.Droid.Services
             // as is.
             imageName = imageName.IsNullOrEmpty() ? "image.png" : imageName.EndsWith(".png", StringComparison.InvariantCultureIgnoreCase) ? imageName : imageName + ".png";
 
-            if (bitmap != null && status == PermissionStatus.Accepted)
+            if (bitmap != null && status == PermissionStatus.Granted)
             {
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionSend);
                 // The file sits in the public Downloads folder under imageName. FileMode.Create

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using XamarinFormsLibrary.Services.ExternalAppsService;
+using static XamarinFormsLibrary.Services.ExternalAppsService;
 
 namespace XamarinFormsLibrary.Droid.Services
 {
