@@ -39,6 +39,22 @@ namespace elbero.Tests
             Environment.SetEnvironmentVariable("ELBERO_SERVER", Address);
         }
 
+        /// <summary>
+        /// Runs the action with the app pointed at a port where no server listens.
+        /// </summary>
+        public static void Offline(Action action)
+        {
+            Environment.SetEnvironmentVariable("ELBERO_SERVER", "http://127.0.0.1:9");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ELBERO_SERVER", Address);
+            }
+        }
+
         static bool IsListening()
         {
             try

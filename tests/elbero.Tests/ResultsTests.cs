@@ -54,8 +54,7 @@ namespace elbero.Tests
         [Fact]
         public void WithNothingEverDownloadedTheRecommendationsAreAnEmptyList()
         {
-            Environment.SetEnvironmentVariable("ELBERO_SERVER", "http://127.0.0.1:9");
-            try
+            ExamServer.Offline(() =>
             {
                 var app = HostApp.AtTheMenu();
                 Assert.DoesNotContain("(nuevo.svg)", app.Screen.Text);
@@ -63,11 +62,7 @@ namespace elbero.Tests
 
                 Assert.IsType<RecomendacionesPage>(app.Screen.Current);
                 Assert.DoesNotContain("[2]", app.Screen.Text);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ELBERO_SERVER", ExamServer.Address);
-            }
+            });
         }
     }
 }

@@ -26,19 +26,14 @@ namespace elbero.Tests
             Assert.False(string.IsNullOrEmpty(AppSettings.Disclaimer));
             Assert.Equal(15, elbero.App.Current.Locator.GetInstance<ISqliteService>().GetAllPrueba().Result.Preguntas.FindAll(p => !p.Baja).Count);
 
-            Environment.SetEnvironmentVariable("ELBERO_SERVER", "http://127.0.0.1:9");
-            try
+            ExamServer.Offline(() =>
             {
                 var again = new HostApp(app.Home);
                 again.Settle(() => again.Screen.Current is MenuPage);
 
                 Assert.Contains("[4] Recomendaciones", again.Screen.Text);
                 Assert.Equal(16, elbero.App.Current.Locator.GetInstance<ISqliteService>().GetAllPrueba().Result.Preguntas.Count);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ELBERO_SERVER", ExamServer.Address);
-            }
+            });
         }
     }
 }

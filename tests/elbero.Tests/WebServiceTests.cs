@@ -32,22 +32,17 @@ namespace elbero.Tests
         }
 
         [Fact]
-        public async Task WithNoServerTheDownloadsEndInNull()
+        public void WithNoServerTheDownloadsEndInNull()
         {
-            Environment.SetEnvironmentVariable("ELBERO_SERVER", "http://127.0.0.1:9");
-            try
+            ExamServer.Offline(() =>
             {
                 var service = NewService();
 
-                await service.GetUrlExamen();
+                service.GetUrlExamen().Wait();
 
-                Assert.Null(await service.GetElbeRo(null));
-                Assert.Null(await service.GetRecomendaciones());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ELBERO_SERVER", ExamServer.Address);
-            }
+                Assert.Null(service.GetElbeRo(null).Result);
+                Assert.Null(service.GetRecomendaciones().Result);
+            });
         }
     }
 }
