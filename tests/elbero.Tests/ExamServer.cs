@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -19,6 +20,11 @@ namespace elbero.Tests
 
         readonly Process _server;
 
+        /// <summary>
+        /// The lines the server logged, one for each request.
+        /// </summary>
+        public static ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
+
         public ExamServer()
         {
             var root = AppContext.BaseDirectory;
@@ -30,7 +36,7 @@ namespace elbero.Tests
                 RedirectStandardError = true,
                 RedirectStandardOutput = true
             });
-            _server.ErrorDataReceived += (s, e) => { };
+            _server.ErrorDataReceived += (s, e) => Requests.Enqueue(e.Data);
             _server.BeginErrorReadLine();
             _server.BeginOutputReadLine();
 

@@ -44,9 +44,11 @@ namespace elbero.Tests
             Assert.True(nsnc.IsToggled);
             Assert.False(no.Checked);
 
+            // Switched off, the only checked item is set on again from its Toggled handler, and
+            // the thumb slides back.
             Tap(nsnc);
-            app.Settle(() => toggles.Count > 1);
-            Assert.Equal(new[] { true, false }, toggles);
+            app.Settle(() => toggles.Count > 2);
+            Assert.Equal(new[] { true, false, true }, toggles);
             Assert.True(nsnc.IsToggled);
         }
 
@@ -65,6 +67,38 @@ namespace elbero.Tests
             app.Settle(() => !button.IsBussy);
             button.ButtonTouch.Execute(null);
             Assert.Equal(2, runs);
+
+            var onMainThread = new List<bool>();
+            button.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(VisualElement.IsEnabled))
+                    onMainThread.Add(HostMainThread.IsCurrent);
+            };
+            button.DisabledForTime(50);
+            app.Settle(() => button.IsEnabled);
+            Assert.Equal(new[] { true, true }, onMainThread);
+        }
+
+        [Fact]
+        public void ABottomViewDraggedBelowItsRestIsNoLongerMaximized()
+        {
+            var app = HostApp.AtTheMenu();
+            var top = new BoxView { HeightRequest = 300 };
+            var separator = new BoxView { HeightRequest = 40 };
+            var view = new TcTopAndBottonView { TopView = top, SeparatorView = separator, BottonView = new BoxView(), MovementMode = ModeMovementTopAndBottonView.Pan, MarginTopMaximized = 20 };
+            Assert.Equal(Color.Transparent, ((Layout<View>)view).Children.OfType<Grid>().Single().BackgroundColor);
+            view.Layout(new Rectangle(0, 0, 400, 800));
+
+            view.IsMaximizedBottonView = true;
+            app.Settle(() => !top.IsEnabled);
+            var pan = separator.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+            pan.SendPanStarted(separator, 1);
+            pan.SendPan(separator, 0, 500, 1);
+            pan.SendPanCompleted(separator, 1);
+            app.Settle(() => top.IsEnabled);
+
+            Assert.False(view.IsMaximizedBottonView);
+            Assert.True(top.IsEnabled);
         }
 
         [Fact]

@@ -22,13 +22,16 @@ namespace elbero.Tests
             const string key = "0123456789ABCDEFFEDCBA987654321089ABCDEF01234567";
             var cifrado = encryption.TripleDesEncrypt("hola", key);
             Assert.NotEqual("hola", cifrado);
-            Assert.StartsWith("hola", encryption.TripleDesDecrypt(cifrado, key));
+            Assert.Equal("hola", encryption.TripleDesDecrypt(cifrado, key));
 
             Assert.False(locator.GetInstance<GpsService>().IsLocationAvailable);
             Assert.Equal(PermissionStatus.Granted, locator.GetInstance<PermissionsService>().CheckPermissionStatusAsync(Permission.Location).Result);
             Assert.Contains("[open https://example.org/]", HostApp.Printed(() => locator.GetInstance<ExternalAppsService.ExternalAppWeb>().Open("https://example.org/").Wait()));
             var path = locator.GetInstance<FileManagerService>().SaveFileAsync("nota.txt", new MemoryStream(Encoding.UTF8.GetBytes("apto"))).Result;
             Assert.Equal("apto", File.ReadAllText(path));
+            var imagenes = new[] { ExamServer.Address + "/no-existe.png", ExamServer.Address + "/AppCCSE/elbero.json?precarga" };
+            Assert.False(locator.GetInstance<FileManagerService>().PreloadImagesUrlAsync(imagenes).Result);
+            Assert.Contains(ExamServer.Requests, line => line.Contains("GET /AppCCSE/elbero.json?precarga"));
 
             var json = locator.GetInstance<JsonService>();
             Assert.Equal("Madrid", json.GetValueForLabel(json.ToJson(new { capital = "Madrid" }), "capital"));

@@ -1,8 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
+using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;
 using XamarinFormsLibrary.Behaviours;
 using XamarinFormsLibrary.Behaviours.Validators;
 using XamarinFormsLibrary.Common;
+using XamarinFormsLibrary.Effects;
+using XamarinFormsLibrary.Extensions;
 using Xunit;
 
 namespace elbero.Tests
@@ -40,6 +44,37 @@ namespace elbero.Tests
             entry.Text = "Madrid";
             Assert.True(validation.IsValid);
             Assert.Equal("", validation.Message);
+
+            var postal = new Entry();
+            var porLongitud = new ValidationBehavior { PropertyName = nameof(Entry.Text), ValidateMode = RaiseValidationType.OnMaxLeng, Maxlength = 5 };
+            porLongitud.Validators.Add(new FormatValidator { Format = @"^\d{5}$" });
+            postal.Behaviors.Add(porLongitud);
+            postal.Text = "280";
+            Assert.Null(porLongitud.Message);
+            postal.Text = "2800A";
+            Assert.NotEmpty(porLongitud.Message);
+        }
+
+        [Fact]
+        public void ATappedChildGivesItsItemToTheLayoutsCommand()
+        {
+            var layout = new StackLayout();
+            object tapped = null;
+            BindableLayoutEffect.SetTapCommand(layout, new RelayCommand<object>(item => tapped = item));
+            var child = new Label { BindingContext = 42 };
+            layout.Children.Add(child);
+
+            child.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(child);
+            Assert.Equal(42, tapped);
+            Assert.Equal(42, BindableLayoutEffect.GetTapItem(layout));
+        }
+
+        [Fact]
+        public void AViewInNoLayoutHasItsOwnTop()
+        {
+            var view = new BoxView();
+            view.Layout(new Rectangle(0, 10, 5, 5));
+            Assert.Equal(10, view.GetTop());
         }
     
         [Fact]

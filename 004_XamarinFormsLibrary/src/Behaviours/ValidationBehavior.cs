@@ -16,7 +16,8 @@ using System.Collections.ObjectModel;
 namespace XamarinFormsLibrary.Behaviours
 {
     /// <summary>
-    /// Combined in ValidateMode to choose which view events start validation.
+    /// Combined in ValidateMode to choose which view events start validation. OnPropertyChanged
+    /// is 0, the default, and holds only when no other value is chosen.
     /// </summary>
     [Flags]
     public enum RaiseValidationType
@@ -175,7 +176,7 @@ namespace XamarinFormsLibrary.Behaviours
         {
             base.OnAttachedTo(bindable);
 
-            if (ValidateMode.HasFlag(RaiseValidationType.OnPropertyChanged) ||
+            if (ValidateMode == RaiseValidationType.OnPropertyChanged ||
                 ValidateMode.HasFlag(RaiseValidationType.OnMaxLeng))
                 AssociatedObject.PropertyChanged += OnPropertyChanged;
 
@@ -197,7 +198,7 @@ namespace XamarinFormsLibrary.Behaviours
         {
             base.OnDetachingFrom(bindable);
 
-            if (ValidateMode.HasFlag(RaiseValidationType.OnPropertyChanged) ||
+            if (ValidateMode == RaiseValidationType.OnPropertyChanged ||
                 ValidateMode.HasFlag(RaiseValidationType.OnMaxLeng))
                 AssociatedObject.PropertyChanged -= OnPropertyChanged;
 
@@ -250,7 +251,7 @@ namespace XamarinFormsLibrary.Behaviours
         /// </summary>
         private void OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (ValidateMode.HasFlag(RaiseValidationType.OnPropertyChanged) && e.PropertyName == PropertyName)
+            if (ValidateMode == RaiseValidationType.OnPropertyChanged && e.PropertyName == PropertyName)
                 OnUnFocused(sender, null);
             else if (ValidateMode.HasFlag(RaiseValidationType.OnMaxLeng) && e.PropertyName == PropertyName && ActualValue.Length == Maxlength)
                 OnUnFocused(sender, null);

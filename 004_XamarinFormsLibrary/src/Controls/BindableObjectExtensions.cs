@@ -46,7 +46,7 @@ namespace XamarinFormsLibrary.Controls
                 Task.Run(async () =>
                 {
                     await Task.Delay(miliseconds);
-                    control.IsEnabled = true;
+                    Device.BeginInvokeOnMainThread(() => control.IsEnabled = true);
                 });
             }
         }

@@ -5,7 +5,8 @@
  * ToggledCommand. Every visual property, and IsToggled itself, is registered with
  * TcSwitchViewChanged, so any change recolours BoxView and resets the label through
  * ActualizeControl. The _isToggling flag and the value == IsToggled check keep the nested
- * IsToggled set inside the animation from starting a second animation.
+ * IsToggled set inside the animation from starting a second animation; a value set meanwhile
+ * (by a binding or a Toggled handler) is slid to once the animation ends.
  */
 using System;
 using System.Windows.Input;
@@ -112,9 +113,9 @@ namespace XamarinFormsLibrary.Controls
             ActualizeControl();
         }
 
-        private async void AnimateChangeIsToggled(bool value)
+        private async void AnimateChangeIsToggled(bool value, bool stored = false)
         {
-            if (_isToggling || value == IsToggled)
+            if (_isToggling || (value == IsToggled && !stored))
             {
                 return;
             }
@@ -143,6 +144,12 @@ namespace XamarinFormsLibrary.Controls
             // Cleared only after the handlers have run, so a tap from inside a Toggled handler is
             // also ignored.
             _isToggling = false;
+
+            // IsToggled set during the slide was stored without moving the thumb.
+            if (IsToggled != value)
+            {
+                AnimateChangeIsToggled(IsToggled, true);
+            }
         }
 
         /// <summary>

@@ -131,9 +131,8 @@ namespace XamarinFormsLibrary.Controls
 
         private static void BottonLayoutBackgroundLayout(BindableObject bindable, object oldValue, object newValue)
         {
-            // The constructor gives the grid a Brown background. A bindable property's default
-            // value does not raise its change callback, so that background stays until
-            // BottonBackgroundColor is set explicitly.
+            // A bindable property's default value does not raise its change callback, so the
+            // constructor gives the grid that default background itself.
             if (bindable is TcTopAndBottonView layout)
                 layout._gridBotton.BackgroundColor = newValue.Convert(Color.Transparent);
         }
@@ -328,7 +327,7 @@ namespace XamarinFormsLibrary.Controls
             // both when it is set.
             Children.Add(_fadeTopView);
 
-            _gridBotton = new Grid { RowSpacing = 0, ColumnSpacing = 0, BackgroundColor = Color.Brown };
+            _gridBotton = new Grid { RowSpacing = 0, ColumnSpacing = 0, BackgroundColor = BottonBackgroundColor };
             // Row 0 (auto) receives the separator and row 1 (star) the bottom view; see
             // ChangeInternalView.
             _gridBotton.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -523,7 +522,7 @@ namespace XamarinFormsLibrary.Controls
             switch (e.StatusType)
             {
                 case GestureStatus.Started:
-                    this._first = e.TotalY;
+                    this._first = this._last = e.TotalY;
                     break;
 
                 case GestureStatus.Running:
@@ -588,8 +587,9 @@ namespace XamarinFormsLibrary.Controls
                     }
 
                     // Released lower than rest, the grid snaps back to _miny, fills the remaining
-                    // height, and the fade box fades out.
+                    // height, the fade box fades out and the view is no longer maximized.
                     botom = botom.SetY(this._miny).RemainingHeight(Height);
+                    IsMaximizedBottonView = false;
                     AnimateGridBottonView(botom, toUpAnimate: false);
                     break;
             }

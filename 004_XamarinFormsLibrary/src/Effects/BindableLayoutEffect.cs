@@ -283,9 +283,8 @@ namespace XamarinFormsLibrary.Effects
                     // command.
                     item = GetItemConverter(defaultBindable) is IValueConverter converter ? converter.Convert(item, typeof(object), GetParameterConverter(defaultBindable), CultureInfo.CurrentCulture) : item;
                     SetTapItem(defaultBindable, item);
-                    // The command is cast to Command, so an ICommand of any other type is read but
-                    // never executed; CanExecute is checked with the same converted item.
-                    var command = GetTapCommand(defaultBindable) as Command;
+                    // CanExecute is checked with the same converted item.
+                    var command = GetTapCommand(defaultBindable);
                     if (command != null && command.CanExecute(item))
                     {
                         command.Execute(item);

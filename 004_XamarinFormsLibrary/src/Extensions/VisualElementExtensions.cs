@@ -28,7 +28,7 @@ namespace XamarinFormsLibrary.Extensions
             if (view != null)
             {
                 top += view.Y;
-                if (view.Parent.GetType() != typeof(Application))
+                if (view.Parent?.GetType() != typeof(Application))
                 {
                     var parent = view.Parent as VisualElement;
                     // The walk stops when a parent is not a VisualElement, because the cast yields

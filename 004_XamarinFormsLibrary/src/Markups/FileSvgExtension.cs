@@ -65,7 +65,7 @@ namespace XamarinFormsLibrary.Markups
 
                     if (!File.Exists(path))
                     {
-                        var stream = await ImageService.Instance.LoadCompiledResource(name).WithCustomDataResolver(new SvgDataResolver(width, height)).CacheKey(nameFile).AsPNGStreamAsync();
+                        using (var stream = await ImageService.Instance.LoadCompiledResource(name).WithCustomDataResolver(new SvgDataResolver(width, height)).CacheKey(nameFile).AsPNGStreamAsync())
                         using (var fileStream = File.Create(path))
                         {
                             // Rewinds the PNG stream so copying starts from its first byte.

@@ -18,12 +18,12 @@ namespace XamarinFormsLibrary.Pages
 
         /// <summary>
         /// Equality is tested from whichever side is not null. A value replacing null, or null
-        /// replacing a value, raises the event. Two nulls fail both tests and also raise it.
+        /// replacing a value, raises the event; two nulls do not.
         /// </summary>
         protected void ChangeObservableProperty<T>(ref T previous, T value, [CallerMemberName] string propertyName = null)
         {
             if ((value != null && value.Equals(previous)) ||
-                     (previous != null && previous.Equals(value)))
+                     (previous != null && previous.Equals(value)) || (value == null && previous == null))
                 return;
 
             previous = value;

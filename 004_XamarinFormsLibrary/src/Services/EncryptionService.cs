@@ -53,7 +53,9 @@ namespace XamarinFormsLibrary.Services
 			ICryptoTransform cTransform = tdes.CreateDecryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
 			tdes.Clear();
-			String utf8String = System.Text.Encoding.UTF8.GetString(resultArray);
+			//Drop the 0x80 and zeros that AddPadding appended
+			int length = Array.LastIndexOf(resultArray, (byte)0x80);
+			String utf8String = System.Text.Encoding.UTF8.GetString(resultArray, 0, length < 0 ? resultArray.Length : length);
 			return utf8String;
 		}
 

@@ -74,11 +74,11 @@ namespace XamarinFormsLibrary.Services
 				string chromeUrl = "";
 				if (url.StartsWith("http:", StringComparison.InvariantCultureIgnoreCase))
 				{
-					chromeUrl = url.Replace("http:", "googlechrome:");
+					chromeUrl = "googlechrome:" + url.Substring("http:".Length);
 				}
 				else if (url.StartsWith("https:", StringComparison.InvariantCultureIgnoreCase))
 				{
-					chromeUrl = url.Replace("https:", "googlechromes:");
+					chromeUrl = "googlechromes:" + url.Substring("https:".Length);
 				}
 
 				return await this.Open(chromeUrl);
@@ -175,7 +175,7 @@ namespace XamarinFormsLibrary.Services
 
 			public Task<bool> Send(string mail, string subject, string body)
 			{
-				return OpenExternalUri("mailto:" + mail + "?subject=" + subject + "&body=" + body);
+				return OpenExternalUri("mailto:" + mail + "?subject=" + Uri.EscapeDataString(subject ?? "") + "&body=" + Uri.EscapeDataString(body ?? ""));
 			}
 
 			private Task<bool> OpenExternalUri(string str)

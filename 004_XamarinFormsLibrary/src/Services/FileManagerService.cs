@@ -139,7 +139,7 @@ namespace XamarinFormsLibrary.Services
 			{
                 foreach (string name in list)
                 {
-                    result = result && await PreloadImageUrlAsync(name, ShowLogMessage);
+                    result = await PreloadImageUrlAsync(name, ShowLogMessage) && result;
                 }
             }
             return result;

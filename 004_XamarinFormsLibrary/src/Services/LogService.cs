@@ -24,8 +24,11 @@ namespace XamarinFormsLibrary.Services
 		public static void WriteLine(string format, params object[] args)
 		{
 			string message = string.Format(format, args);
-			_buider.AppendLine(message);
-			_buider.AppendLine();
+			lock (_buider)
+			{
+				_buider.AppendLine(message);
+				_buider.AppendLine();
+			}
 			if (ShowTrace)
 			{
 				Trace.WriteLine(message.Length > 50000 ? message.Substring(0, 50000) + "..." : message);
@@ -33,8 +36,8 @@ namespace XamarinFormsLibrary.Services
 		}
 
 		public static void Clear() {
-			_buider.Clear();
+			lock (_buider) _buider.Clear();
 		}
-		public static string AllMessages { get { return _buider.ToString(); } }
+		public static string AllMessages { get { lock (_buider) return _buider.ToString(); } }
 	}
 }
