@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using elbero.Core.Models;
 using elbero.Core.Pages;
 using elbero.Core.Services.Sqlite;
@@ -28,7 +30,7 @@ namespace elbero.Tests
             Assert.Contains("Tarea 2", app.Screen.Text);
             app.Tap("(left.svg)");
             app.Tap("Fin del examen");
-            Assert.Contains("Le quedan 22 preguntas sin responder", app.Screen.Text);
+            Assert.Contains("Le quedan 11 preguntas sin responder", app.Screen.Text);
             app.Tap("Aceptar");
 
             Assert.IsType<PreguntasResultadoPage>(app.Screen.Current);
@@ -46,6 +48,23 @@ namespace elbero.Tests
             Assert.IsType<MenuPage>(app.Screen.Current);
         }
     
+        [Fact]
+        public void TimeRunningOutWhileAskingToEndGradesAndSavesTheExamOnce()
+        {
+            var app = HostApp.AtTheMenu();
+            app.Tap("Prueba");
+            var examen = (ExamenViewModel)app.Screen.Current.BindingContext;
+            typeof(ExamenViewModel).GetField("TiempoTotal", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(examen, TimeSpan.FromSeconds(1));
+
+            app.Tap("Fin del examen");
+            app.Settle(() => app.Screen.Current is PreguntasResultadoPage);
+            app.Tap("Aceptar");
+
+            var guardado = Assert.Single(elbero.App.Current.Locator.GetInstance<ISqliteService>().GetAllExamenByTipo(TipoExamen.SimulacionExamen).Result);
+            Assert.Equal((0, 14), (guardado.NumOk, guardado.NumKo));
+            Assert.IsType<PreguntasResultadoPage>(app.Screen.Current);
+        }
+
         [Fact]
         public void PracticeQuestionsAreCheckedScoredAndReviewed()
         {

@@ -1,5 +1,10 @@
 using System;
+using System.IO;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
 using elbero.Core.Pages;
+using elbero.Core.Services;
+using elbero.Host;
 using Xunit;
 
 namespace elbero.Tests
@@ -23,6 +28,19 @@ namespace elbero.Tests
             again.Settle(() => again.Screen.Current is MenuPage);
             Assert.DoesNotContain("Utilizamos cookies", again.Screen.Text);
             Assert.Contains("[1] Prueba", again.Screen.Text);
+        }
+
+        [Fact]
+        public void ALoadingWhoseWorkFailsIsHidden()
+        {
+            var app = HostApp.AtTheMenu();
+            var navigation = elbero.App.Current.Locator.GetInstance<NavigationService>();
+
+            HostMainThread.Post(() => navigation.ShowLoading(loading => Task.FromException(new IOException("sin conexión")), "Cargando"));
+            app.Settle();
+
+            Assert.Null(((HostUserDialogs)UserDialogs.Instance).LoadingTitle);
+            Assert.IsType<MenuPage>(app.Screen.Current);
         }
     }
 }

@@ -47,6 +47,13 @@ namespace elbero.Tests
             var pregunta = Assert.Single(preguntas);
             Assert.Equal("p1", pregunta.Id);
             Assert.Equal(new[] { "p1a", "p1b" }, pregunta.Respuestas.Select(r => r.Id).OrderBy(id => id));
+
+            // A later bank updates the stored one, answers included.
+            var nueva = NewPregunta("p4", 1);
+            nueva.Respuestas[1].Texto = "tal vez";
+            await service.CreateOrUpdateDataBase(new Prueba { Pagina = 2, Preguntas = new List<Pregunta> { NewPregunta("p1", 1), nueva } });
+            var actualizada = (await service.GetPreguntasByTarea(10, 1)).Single(p => p.Id == "p4");
+            Assert.Equal(new[] { "sí", "tal vez" }, actualizada.Respuestas.OrderBy(r => r.Id).Select(r => r.Texto));
         }
 
         [Fact]

@@ -143,14 +143,23 @@ namespace elbero.Core.Services
             await ShowAlert(LocalizableStrings.dialog_title_info, message, LocalizableStrings.action_accept, loading);
         }
         /// <summary>
-        /// The loading dialog is hidden only when the action completes; if the action throws, Hide
-        /// is never reached.
+        /// The loading dialog is hidden when the action ends; if it throws, the error is logged.
         /// </summary>
         public async void ShowLoading(Func<Loading, Task> action, string title = null)
         {
             var loading = _dialog.Loading(title);
-            await action(new Loading(loading));
-            loading.Hide();
+            try
+            {
+                await action(new Loading(loading));
+            }
+            catch (Exception e)
+            {
+                LogService.WriteLine(e);
+            }
+            finally
+            {
+                loading.Hide();
+            }
         }
 
         public async Task ShowAlert(string title, string message, string butonOk, Loading loading = null)

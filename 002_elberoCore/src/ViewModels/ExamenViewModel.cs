@@ -226,11 +226,10 @@ namespace elbero.Core.ViewModels
             _doEnd.IsBussy = true;
             string mensaje = "";
             int preguntasRespondidas = ContarPreguntasRespondidas();
-            // 25 is the full exam size; with 20 answered the message reports 5 unanswered
-            // questions.
-            if (preguntasRespondidas < 25)
+            // With 25 questions and 20 answered the message reports 5 unanswered questions.
+            if (preguntasRespondidas < Examen.PreguntasExamen.Count)
             {
-                mensaje = string.Format(LocalizableStrings.dialog_mensaje_finexamen_restantes, 25 - preguntasRespondidas);
+                mensaje = string.Format(LocalizableStrings.dialog_mensaje_finexamen_restantes, Examen.PreguntasExamen.Count - preguntasRespondidas);
             }
             else
             {
@@ -241,7 +240,8 @@ namespace elbero.Core.ViewModels
                                                      mensaje,
                                                      LocalizableStrings.action_accept,
                                                      LocalizableStrings.action_cancel, null);
-            if (result)
+            // Time that ran out while the dialog was open has already graded the exam.
+            if (result && TiempoTotal.TotalSeconds > 0)
             {
                 CorregirPrueba();
             }
@@ -334,8 +334,8 @@ namespace elbero.Core.ViewModels
         }
 
         /// <summary>
-        /// Draws 10, 3, 2, 3 and 7 questions from topics 1 to 5, 25 in all; DoEndExecuteAsync and
-        /// the pass mark rely on this total of 25.
+        /// Draws 10, 3, 2, 3 and 7 questions from topics 1 to 5, 25 in all; the pass mark relies
+        /// on this total of 25.
         /// </summary>
         private async Task<bool> CreateExamen()
         {

@@ -55,9 +55,8 @@ namespace elbero.Core.Services.Sqlite
                 {
                     x.PruebaId = existingPrueba.Id;
                     
-                    // Non-recursive upsert, so each question's answers are not written on this
-                    // path.
-                    await _sqlCon.InsertOrReplaceWithChildrenAsync(x, recursive: false);
+                    // Recursive upsert, so each question's answers are written too.
+                    await _sqlCon.InsertOrReplaceWithChildrenAsync(x, recursive: true);
                 }
             }
             else
@@ -84,13 +83,19 @@ namespace elbero.Core.Services.Sqlite
 
         public async Task<bool> DeleteExamenByTipo(TipoExamen tipoExamen)
         {
-            // Children are loaded but only Examen rows are deleted, so their PreguntaExamen and
-            // RespuestaExamen rows remain.
+            // Children are loaded so that their PreguntaExamen and RespuestaExamen rows are
+            // deleted with each Examen.
             var list = await _sqlCon.GetAllWithChildrenAsync<Examen>((x) => x.Tipo == tipoExamen, true);
             if(list != null)
             {
                 foreach (var x in list)
                 {
+                    foreach (var pregunta in x.PreguntasExamen)
+                    {
+                        foreach (var respuesta in pregunta.RespuestasExamen)
+                            await _sqlCon.DeleteAsync(respuesta);
+                        await _sqlCon.DeleteAsync(pregunta);
+                    }
                     await _sqlCon.DeleteAsync<Examen>(x.Id);
                 }
             }
