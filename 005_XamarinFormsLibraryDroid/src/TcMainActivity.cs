@@ -116,6 +116,7 @@ namespace XamarinFormsLibrary.Droid
                             // Si es pila de navegacion solo aqui se puede seguir retrocediendo
                             if (md.Detail is NavigationPage navetaionMenu && navetaionMenu.Navigation.NavigationStack.Count != 1)
                             {
+                                base.OnBackPressed();
                                 return;
                             }
                         }
@@ -124,6 +125,15 @@ namespace XamarinFormsLibrary.Droid
                         // Minimizamos la aplicación
                         MoveTaskToBack(true);
                     }
+                    else
+                    {
+                        base.OnBackPressed();
+                    }
+                }
+                else
+                {
+                    // El popup abierto recibe el regresar y se cierra si no lo impide.
+                    Popup.SendBackPressed();
                 }
             }
             catch (Exception e)

@@ -75,7 +75,7 @@ namespace XamarinFormsLibrary.Droid.Services
 
                 var chooserIntent = Android.Content.Intent.CreateChooser(intent, title);
                 chooserIntent.SetFlags(Android.Content.ActivityFlags.ClearTop);
-                chooserIntent.SetFlags(Android.Content.ActivityFlags.NewTask);
+                chooserIntent.AddFlags(Android.Content.ActivityFlags.NewTask);
 
                 // The application context is not an activity, so Android needs the NewTask flag on
                 // the chooser to start it from here.
@@ -141,9 +141,14 @@ namespace XamarinFormsLibrary.Droid.Services
                 }
 
                 intent.SetType("image/png");
-                intent.PutExtra(Android.Content.Intent.ExtraStream, Android.Net.Uri.FromFile(file));
+                // A content uri from Xamarin.Essentials' file provider, whose paths hold external
+                // storage; Android refuses a file uri handed to another app.
+                intent.PutExtra(Android.Content.Intent.ExtraStream, AndroidX.Core.Content.FileProvider.GetUriForFile(this._context, this._context.PackageName + ".fileProvider", file));
+                intent.AddFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
 
                 var chooserIntent = Android.Content.Intent.CreateChooser(intent, "Share via");
+                // Started from the application context, which is not an activity.
+                chooserIntent.SetFlags(Android.Content.ActivityFlags.NewTask);
 
                 try {
                     Android.App.Application.Context.StartActivity(chooserIntent);

@@ -28,7 +28,7 @@ namespace Xamarin.Forms {
 					// ConfigureAwait(false) means the drawable may be built off the calling
 					// thread.
 					var bitmap =  await handler.LoadImageAsync(imageSource, context).ConfigureAwait(continueOnCapturedContext: false);
-					result = new Android.Graphics.Drawables.BitmapDrawable(bitmap);
+					result = new Android.Graphics.Drawables.BitmapDrawable(context.Resources, bitmap);
 				} else {
 					// Reached for vector files and for source types with no handler; any failure
 					// is logged and null is returned rather than thrown.
