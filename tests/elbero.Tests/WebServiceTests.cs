@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using elbero.Host;
 using elbero.Services.Sevices;
@@ -29,6 +30,15 @@ namespace elbero.Tests
             Assert.All(bank.Value.preguntas, p => Assert.Single(p.respuestas, r => r.correcta));
             Assert.Equal(new[] { "enlace", "documento", "texto" }, recomendaciones.recomendaciones.Select(r => r.tipo));
             Assert.False(string.IsNullOrEmpty(recomendaciones.disclaimer));
+        }
+
+        [Fact]
+        public void AQuestionBankTheServerDoesNotHaveIsAnError()
+        {
+            var service = NewService();
+            typeof(AppWebService).GetField("Url", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, ExamServer.Address + "/AppCCSE/no-existe.json");
+
+            Assert.Equal(EnumWebservice.ConnectionErr, service.GetElbeRo(null).Result.Out);
         }
 
         [Fact]

@@ -118,7 +118,7 @@ namespace elbero.Services.Sevices
                 {
                     var myHttpResult = client.GetAsync(url).Result;
                     // Throws HttpRequestException on a non-success status, which goes to the first
-                    // catch.
+                    // catch and ends in a connection error.
                     myHttpResult.EnsureSuccessStatusCode();
                     string json = myHttpResult.Content.ReadAsStringAsync().Result;
                     ShowDebugInfo(url, stringRequest, myHttpResult, json, null);
@@ -138,6 +138,8 @@ namespace elbero.Services.Sevices
                 {
                     Console.WriteLine("\nException Caught!");
                     Console.WriteLine("Message :{0} ", httpRequestException.Message);
+                    serviceResponse =
+                        AppWebServiceResponse<HttpResponse>.CreateErr(EnumWebservice.ConnectionErr, httpRequestException.ToString());
 
                 }
                 catch (Exception exception)
