@@ -14,9 +14,8 @@ namespace elbero.Core.Converters
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter,	CultureInfo culture)
 		{
-			if (value is int)
+			if (value is int intValue)
 			{
-                int intValue = (int)value;
 				string[] parameters = Convert(parameter as string);
 				return Compare(intValue, parameters);
 			}
@@ -42,15 +41,15 @@ namespace elbero.Core.Converters
 			// The parameter must split into exactly three parts, else no style is applied.
 			if (dictionary != null && parameters != null && parameters.Length == 3)
 			{
-				string parameter1 = parameters[0];
+				string match = parameters[0];
 				// Compares text, so for value 3 only "3" matches; "03" selects the third part.
-				string result1Name = parameters[parameter1.Equals(value.ToString()) ? 1 : 2];
+				string styleName = parameters[match.Equals(value.ToString()) ? 1 : 2];
 
 				// Returns null when the named key is missing from the application resources or is
 				// not a Style.
-				if (dictionary.ContainsKey(result1Name))
+				if (dictionary.ContainsKey(styleName))
 				{
-					result = dictionary[result1Name] as Style;
+					result = dictionary[styleName] as Style;
 				}
 			}
 			return result;

@@ -29,7 +29,7 @@ namespace elbero.Core.Pages
 
                     if (layoutQuestion != null)
                     {
-                        var itemsSource = ((StackLayout)sender).GetValue(Xamarin.Forms.BindableLayout.ItemsSourceProperty) as System.Collections.IList;
+                        var itemsSource = layoutQuestion.GetValue(Xamarin.Forms.BindableLayout.ItemsSourceProperty) as System.Collections.IList;
 
                         // Null, empty or non-IList sources leave the scroll position unchanged;
                         // the jump is not animated.

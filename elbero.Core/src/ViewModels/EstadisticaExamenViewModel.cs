@@ -56,9 +56,9 @@ namespace elbero.Core.ViewModels
         /// Counters kept per kind. UpdateResults copies the counters for the kind on screen into
         /// the bound NumOk, NumKO and NumTotal.
         /// </summary>
-        private int NumTotalExamemes;
-        private int NumOkExamemes;
-        private int NumKOExamemes;
+        private int NumTotalExamenes;
+        private int NumOkExamenes;
+        private int NumKOExamenes;
 
         private int NumTotalPreguntas;
         private int NumOkPreguntas;
@@ -296,12 +296,12 @@ namespace elbero.Core.ViewModels
             List<PruebaResultado> pruebas = new List<PruebaResultado>();
 
 
-            NumTotalExamemes = examenes.Count;
+            NumTotalExamenes = examenes.Count;
 
             if (examenes.Count > 0)
             {
-                NumOkExamemes = 0;
-                NumKOExamemes = 0;
+                NumOkExamenes = 0;
+                NumKOExamenes = 0;
                 NumOkPreguntas = 0;
                 NumKOPreguntas = 0;
                 NumTotalPreguntas = 0;
@@ -318,15 +318,15 @@ namespace elbero.Core.ViewModels
 
                     // Integer percentage of correct answers, truncated. For example, 17 right and
                     // 3 wrong gives 1700 / 20 = 85, shown as "85 %".
-                    int _porc = (x.NumOk * 100) / (x.NumOk + x.NumKo);
-                    pruebaResultado.PorcentajeText = String.Format("{0} %", _porc);
+                    int porcentaje = (x.NumOk * 100) / (x.NumOk + x.NumKo);
+                    pruebaResultado.PorcentajeText = String.Format("{0} %", porcentaje);
 
                     if (tipoExamen == TipoExamen.SimulacionExamen)
                     {
                         if (x.Apto)
-                            NumOkExamemes++;
+                            NumOkExamenes++;
                         else
-                            NumKOExamemes++;
+                            NumKOExamenes++;
 
                         // An exam shows right answers over answered questions, plus its pass or
                         // fail label.
@@ -361,9 +361,9 @@ namespace elbero.Core.ViewModels
         /// </summary>
         private void UpdateResults(TipoExamen tipoExamen)
         {
-            NumOk = tipoExamen == TipoExamen.SimulacionExamen ? NumOkExamemes : NumOkPreguntas;
-            NumKO = tipoExamen == TipoExamen.SimulacionExamen ? NumKOExamemes : NumKOPreguntas;
-            NumTotal = tipoExamen == TipoExamen.SimulacionExamen ? NumTotalExamemes : NumTotalPreguntas;
+            NumOk = tipoExamen == TipoExamen.SimulacionExamen ? NumOkExamenes : NumOkPreguntas;
+            NumKO = tipoExamen == TipoExamen.SimulacionExamen ? NumKOExamenes : NumKOPreguntas;
+            NumTotal = tipoExamen == TipoExamen.SimulacionExamen ? NumTotalExamenes : NumTotalPreguntas;
 
             
 
@@ -371,13 +371,13 @@ namespace elbero.Core.ViewModels
             // before it reloads.
             if (NumTotal > 0)
             {
-                int _porc = (NumOk * 100 / NumTotal);
-                ResultadoPorcentajeText = String.Format("{0}%", _porc);
+                int porcentaje = (NumOk * 100 / NumTotal);
+                ResultadoPorcentajeText = String.Format("{0}%", porcentaje);
 
                 if(tipoExamen == TipoExamen.PreguntasAleatorias)
                 {
-                    int _fallosporc = (NumKO * 100 / NumTotal);
-                    FallosPorcentajeText = String.Format("{0}%", _fallosporc);
+                    int fallosPorcentaje = (NumKO * 100 / NumTotal);
+                    FallosPorcentajeText = String.Format("{0}%", fallosPorcentaje);
                 }
             }
         }
@@ -386,12 +386,12 @@ namespace elbero.Core.ViewModels
         /// Looks up the full attempt in the cache for its kind by id, so the answers page receives
         /// the stored questions.
         /// </summary>
-        private void ShowResultado(PruebaResultado PruebaSelected)
+        private void ShowResultado(PruebaResultado prueba)
         {
-            if (PruebaSelected.TipoExamen == TipoExamen.SimulacionExamen)
-                Navigation.ShowPreguntasResultado(Examenes.Find(x => x.Id == PruebaSelected.IdExamen), true);
+            if (prueba.TipoExamen == TipoExamen.SimulacionExamen)
+                Navigation.ShowPreguntasResultado(Examenes.Find(x => x.Id == prueba.IdExamen), true);
             else
-                Navigation.ShowPreguntasResultado(Preguntas.Find(x => x.Id == PruebaSelected.IdExamen), true);
+                Navigation.ShowPreguntasResultado(Preguntas.Find(x => x.Id == prueba.IdExamen), true);
         }
 
         /// <summary>
@@ -410,9 +410,9 @@ namespace elbero.Core.ViewModels
 
             if (IsExamen)
             {
-                NumTotalExamemes = 0;
-                NumOkExamemes = 0;
-                NumKOExamemes = 0;
+                NumTotalExamenes = 0;
+                NumOkExamenes = 0;
+                NumKOExamenes = 0;
 
                 Examenes = null;
                 ListaExamenes = null;

@@ -399,10 +399,10 @@ namespace elbero.Core.ViewModels
         {
             // Groups the question header and all its answers on the current topic page by question
             // id; only answer items ever carry the selected state.
-            var listaME = ExamenItemsTarea.Where(x => x.PreguntaId == respuestaItem.PreguntaId).ToList();
+            var itemsPregunta = ExamenItemsTarea.Where(x => x.PreguntaId == respuestaItem.PreguntaId).ToList();
             // The answered counter rises only the first time any answer of a question is picked;
             // changing an answer later leaves the count unchanged.
-            if (!listaME.Any(item => item.Estado == EstadoRespuesta.selected))
+            if (!itemsPregunta.Any(item => item.Estado == EstadoRespuesta.selected))
             {
                 numeroPreguntasRespondidasTarea++;
                 // Stores the running count per topic so CambioTarea can restore it when the user
@@ -412,7 +412,7 @@ namespace elbero.Core.ViewModels
             }
             // Marks exactly one answer per question as selected and all its siblings as
             // unselected.
-            listaME.ForEach(item => item.Estado = respuestaItem.RespuestaId == item.RespuestaId ? EstadoRespuesta.selected : EstadoRespuesta.unselected);
+            itemsPregunta.ForEach(item => item.Estado = respuestaItem.RespuestaId == item.RespuestaId ? EstadoRespuesta.selected : EstadoRespuesta.unselected);
 
             // Mirrors the choice onto the exam model, which is what grading reads; the list items
             // only drive the display.

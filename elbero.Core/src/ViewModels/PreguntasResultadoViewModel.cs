@@ -110,7 +110,7 @@ namespace elbero.Core.ViewModels
             {
                 NavigationBarTitle = examen_resultado_title;
                 // Mock exams show the raw count of correct answers instead of a percentage.
-                ResultadoPorcentajeText = string.Format("{0}", (NumOk));
+                ResultadoPorcentajeText = string.Format("{0}", NumOk);
                 // More than 14 correct is a pass, so 15 is the lowest passing score.
                 ResultadoText = (Examen.NumOk > 14)? examen_apto:examen_no_apto;
             }
@@ -119,19 +119,19 @@ namespace elbero.Core.ViewModels
             // Topics 1 to 5 are fixed; a question whose Tematica falls outside that range is
             // counted in the totals but appears in no topic row.
             var resultadoTarea1 = examen.PreguntasExamen.Where(p => p.Pregunta.Tematica == 1);
-            ResultadoTareas.Add(GetTareaResutado(resultadoTarea1.ToList(), "1"));
+            ResultadoTareas.Add(GetTareaResultado(resultadoTarea1.ToList(), "1"));
 
             var resultadoTarea2 = examen.PreguntasExamen.Where(p => p.Pregunta.Tematica == 2);
-            ResultadoTareas.Add(GetTareaResutado(resultadoTarea2.ToList(), "2"));
+            ResultadoTareas.Add(GetTareaResultado(resultadoTarea2.ToList(), "2"));
 
             var resultadoTarea3 = examen.PreguntasExamen.Where(p => p.Pregunta.Tematica == 3);
-            ResultadoTareas.Add(GetTareaResutado(resultadoTarea3.ToList(), "3"));
+            ResultadoTareas.Add(GetTareaResultado(resultadoTarea3.ToList(), "3"));
 
             var resultadoTarea4 = examen.PreguntasExamen.Where(p => p.Pregunta.Tematica == 4);
-            ResultadoTareas.Add(GetTareaResutado(resultadoTarea4.ToList(), "4"));
+            ResultadoTareas.Add(GetTareaResultado(resultadoTarea4.ToList(), "4"));
 
             var resultadoTarea5 = examen.PreguntasExamen.Where(p => p.Pregunta.Tematica == 5);
-            ResultadoTareas.Add(GetTareaResutado(resultadoTarea5.ToList(), "5"));
+            ResultadoTareas.Add(GetTareaResultado(resultadoTarea5.ToList(), "5"));
 
             // Each topic row is given 50 units of height, so five rows give a list height of 250.
             ListSize = ResultadoTareas.Count * 50;
@@ -186,7 +186,7 @@ namespace elbero.Core.ViewModels
         /// <summary>
         /// Counts right and wrong answers for one topic; an empty list yields "0/0".
         /// </summary>
-        TareaResultado GetTareaResutado(List<PreguntaExamen> listaPreguntas, string tarea)
+        TareaResultado GetTareaResultado(List<PreguntaExamen> listaPreguntas, string tarea)
         {
             TareaResultado tareaResultado = new TareaResultado();
             tareaResultado.tareaText = string.Format("{0} {1}", label_tarea_resultado, tarea);

@@ -114,7 +114,7 @@ namespace elbero.Core.ViewModels
             {
                 // Shuffling happens once per run; the question index points into this list for the
                 // whole run.
-                PreguntasAleatorias = RamdomizePreguntas(await _sqliteService.GetAllPrueba());
+                PreguntasAleatorias = RandomizePreguntas(await _sqliteService.GetAllPrueba());
 
                 if (PreguntasAleatorias != null && PreguntasAleatorias.Count > 0)
                 {
@@ -214,7 +214,7 @@ namespace elbero.Core.ViewModels
         public ICommand DoNext => BussyCommand.CreateOrGet(ref _doNext, DoNextExecuteAsync);
 
         /// <summary>
-        /// The index moves forward before netxQuestion reads it, since that method appends the
+        /// The index moves forward before NextQuestion reads it, since that method appends the
         /// question at the new index.
         /// </summary>
         void DoNextExecuteAsync()
@@ -226,7 +226,7 @@ namespace elbero.Core.ViewModels
             IsCorrect = false;
             IsIncorrect = false;
             FinPreguntas = false;
-            netxQuestion();
+            NextQuestion();
             // Written to the backing field so the setter's guard and reset are skipped; the
             // previous answer keeps its final state for review.
             _respuestaSel = null;
@@ -252,9 +252,9 @@ namespace elbero.Core.ViewModels
             }, LocalizableStrings.examen_corregir);
         }
 
-        private List<Pregunta> RamdomizePreguntas(Prueba prueba)
+        private List<Pregunta> RandomizePreguntas(Prueba prueba)
         {
-            List<Pregunta> preguntasAleatorias = new List<Pregunta>(); ;
+            List<Pregunta> preguntasAleatorias = new List<Pregunta>();
             if (prueba!= null )
             {
                 Random rnd = new Random();
@@ -279,14 +279,14 @@ namespace elbero.Core.ViewModels
             PreguntaActual = new PreguntaExamen();
             Examen.PreguntasExamen = new List<PreguntaExamen>();
             FinPreguntas = false;
-            netxQuestion();
+            NextQuestion();
         }
 
         /// <summary>
         /// Appends and shows the question at IndicePregunta, so Examen.PreguntasExamen grows in
         /// step with the index and always holds only the questions already shown.
         /// </summary>
-        private void netxQuestion()
+        private void NextQuestion()
         {
             if (PreguntasAleatorias.Count > 0)
             {

@@ -131,7 +131,7 @@ namespace elbero.Core.ViewModels
             // when HaySiguientes or HayAnteriores is false. Otherwise ElementAt throws out of
             // range.
             IndicePregunta++;
-            netxQuestion();
+            LoadQuestion();
         }
 
         BussyCommand _doPrev;
@@ -149,7 +149,7 @@ namespace elbero.Core.ViewModels
         void DoPrevExecuteAsync()
         {
             IndicePregunta--;
-            netxQuestion();
+            LoadQuestion();
         }
 
         BussyCommand _doClose;
@@ -182,14 +182,14 @@ namespace elbero.Core.ViewModels
             // Placeholder so bindings have an object before the real question is loaded by the
             // next line.
             PreguntaActual = new PreguntaExamen();
-            netxQuestion();
+            LoadQuestion();
         }
 
         /// <summary>
         /// Loads the question at IndicePregunta and restyles every answer; it is called after each
         /// index change, so it must stay cheap and have no side effects beyond these properties.
         /// </summary>
-        private void netxQuestion()
+        private void LoadQuestion()
         {
             PreguntaActual = Examen.PreguntasExamen.ElementAt(IndicePregunta);
             // Sets the list height at 55 units per answer, e.g. 4 answers give 220, so the list
@@ -229,8 +229,8 @@ namespace elbero.Core.ViewModels
             }
 
             // With one question both flags are false, so neither button shows.
-            HayAnteriores = IndicePregunta == 0 ? false : true;
-            HaySiguientes = IndicePregunta == Examen.PreguntasExamen.Count() - 1 ? false : true;
+            HayAnteriores = IndicePregunta != 0;
+            HaySiguientes = IndicePregunta != Examen.PreguntasExamen.Count() - 1;
         }
 
         #endregion

@@ -75,7 +75,7 @@ namespace elbero.Core.ViewModels
             if (updateQuestions?.Value != null)
             {
                 var prueba = Mapper.PruebaToEntity(updateQuestions.Value);
-                if (((prueba.Preguntas?.Count)) > 0)
+                if (prueba.Preguntas?.Count > 0)
                 {
                     await _sqliteService.CreateOrUpdateDataBase(prueba);
 
@@ -87,20 +87,20 @@ namespace elbero.Core.ViewModels
             var updateRecomendaciones = await _webService.GetRecomendaciones();
             if (updateRecomendaciones != null)
             {
-                var pruebaFile = Mapper.RecomendacionRequestToRecomendacion(updateRecomendaciones);               
+                var recomendacionFile = Mapper.RecomendacionRequestToRecomendacion(updateRecomendaciones);               
                 //Mirar si hay recomendaciones nuevas respecto a la version que haya en local
-                var fileN = AppSettings.GetStringProperty("FECHA_MODIFICACION_RECOMENDACIONES");
+                var fechaGuardada = AppSettings.GetStringProperty("FECHA_MODIFICACION_RECOMENDACIONES");
                 // No stored date means first run, so whatever arrives counts as new.
-                if (!string.IsNullOrEmpty(fileN))
+                if (!string.IsNullOrEmpty(fechaGuardada))
                 {                  
                     // Must match the dd/MM/yyyy format written below; any other stored text makes
                     // ParseExact throw.
-                    DateTime fileDate = DateTime.ParseExact(fileN, "dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    int respuesta = fileDate.CompareTo(pruebaFile.FechaModificacion);
+                    DateTime fileDate = DateTime.ParseExact(fechaGuardada, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    int comparacion = fileDate.CompareTo(recomendacionFile.FechaModificacion);
                     //Si la fecha de new es mayor a la actual
-                    if (respuesta < 0)
+                    if (comparacion < 0)
                     {
-                        var date = pruebaFile.FechaModificacion;
+                        var date = recomendacionFile.FechaModificacion;
                         //Guardamos la nueva fecha
                         AppSettings.SaveProperty(date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "FECHA_MODIFICACION_RECOMENDACIONES");
                         //Guardamos que hay nuevas recomendaciones
@@ -109,15 +109,15 @@ namespace elbero.Core.ViewModels
                 }
                 else
                 {
-                    var date = pruebaFile.FechaModificacion;
+                    var date = recomendacionFile.FechaModificacion;
                     //Guardamos la nueva fecha
                     AppSettings.SaveProperty(date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "FECHA_MODIFICACION_RECOMENDACIONES");
                     //Guardamos que hay nuevas recomendaciones
                     AppSettings.SaveProperty("true", "NUEVAS_RECOMENDACIONES");
                 }
                 //Guardamos el json nuevo
-                AppSettings.SaveProperty(Mapper.RecomendacionFileToJson(pruebaFile), "RECOMENDACIONES_JSON");
-                AppSettings.Disclaimer = pruebaFile.Disclaimer;           
+                AppSettings.SaveProperty(Mapper.RecomendacionFileToJson(recomendacionFile), "RECOMENDACIONES_JSON");
+                AppSettings.Disclaimer = recomendacionFile.Disclaimer;           
             }
 
             return true;

@@ -10,7 +10,7 @@ namespace elbero.Core.Services.Sqlite
     /// </summary>
     public interface ISqliteService
     {
-        Task CreateOrUpdateDataBase(Prueba elbero);
+        Task CreateOrUpdateDataBase(Prueba prueba);
 
         Task<Prueba> GetAllPrueba();
         Task CreateExamen(Examen examen);

@@ -42,8 +42,7 @@ namespace elbero.Core.Services.Sqlite
         /// </summary>
         public async Task CreateOrUpdateDataBase(Prueba prueba)
         {
-            var exists = await _sqlCon.Table<Prueba>().FirstOrDefaultAsync();
-            var existingPrueba = exists;
+            var existingPrueba = await _sqlCon.Table<Prueba>().FirstOrDefaultAsync();
             if (existingPrueba != null)
             {
                 // Reusing the stored Id makes UpdateAsync overwrite that row instead of adding a
