@@ -23,7 +23,7 @@ namespace elbero.Core.Pages
         {
             try
             {
-                if (ScrollPregruntas != null && e.PropertyName.Equals(Xamarin.Forms.BindableLayout.ItemsSourceProperty.PropertyName))
+                if (ScrollPreguntas != null && e.PropertyName.Equals(Xamarin.Forms.BindableLayout.ItemsSourceProperty.PropertyName))
                 {
                     StackLayout layoutQuestion = sender as StackLayout;
 
@@ -34,7 +34,7 @@ namespace elbero.Core.Pages
                         // Null, empty or non-IList sources leave the scroll position unchanged;
                         // the jump is not animated.
                         if (itemsSource != null && itemsSource.HasElements())
-                            await ScrollPregruntas.ScrollToAsync(0, 0, false);
+                            await ScrollPreguntas.ScrollToAsync(0, 0, false);
                     }
                 }
             }

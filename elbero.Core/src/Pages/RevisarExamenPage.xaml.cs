@@ -20,13 +20,13 @@ namespace elbero.Core.Pages
             {
                 // Runs on every StackLayout property change; only a new ItemsSource resets the
                 // scroll, and the null check skips calls made before the named ScrollView is set.
-                if (ScrollPregruntas != null && e.PropertyName.Equals("ItemsSource"))
+                if (ScrollPreguntas != null && e.PropertyName.Equals("ItemsSource"))
                 {
                     // An empty or non-IList source leaves the scroll position unchanged.
                     if (sender is OForms.StackLayout stackMenu)
                         if (OForms.BindableLayout.GetItemsSource(stackMenu) is IList items)
                             if (items.HasElements())
-                                await ScrollPregruntas.ScrollToAsync(0, 0, false);
+                                await ScrollPreguntas.ScrollToAsync(0, 0, false);
                 }
             }
             catch (Exception)
