@@ -29,7 +29,6 @@ namespace elbero.Services.Sevices
         const string URL_JSON = "https://exams.testcenter.example/AppCCSE/recomendaciones.json";
         const string URL_EXAMS = "https://exams.testcenter.example/AppCCSE/preguntas.json";
         const string TOKEN = "YOUR_TOKEN_HERE";
-        const string V = "";
         const string recom = "{\n    \"FechaModificacion\": \"04/12/2108\",\n    \"disclaimer\": \"Estos datos son de una simulación de una prueba y no tienen validez legal …\",\n    \"recomendaciones\": [\n      {\n        \"texto\": \"Centro de exámenes\",\n        \"url\": \"https://www.testcenter.example/\",\n        \"tipo\":\"enlace\"\n      },\n      {\n        \"texto\": \"Epecificaciones de la prueba CCSE\",\n        \"url\": \"https://exams.testcenter.example/es/ccse/especificaciones.pdf\",\n        \"tipo\":\"documento\"\n      },\n      {\n        \"texto\": \"Glosario multilingue\",\n        \"url\": \"https://exams.testcenter.example/es/ccse/glosario.pdf\",\n        \"tipo\":\"documento\"\n      },\n      {\n        \"texto\": \"Modelo de prueba\",\n        \"url\": \"https://exams.testcenter.example/es/ccse/modelo1.doc\",\n        \"tipo\":\"documento\"\n      },\n      {\n        \"texto\": \"Abierto los plazos de matriculación ...\",\n        \"tipo\":\"texto\"\n      },\n      {\n        \"texto\": \"Guía de la prueba CCSE: la guía de la prueba CCSE se dirige a profesionales de la enseñanza de ELE, formadores de candidatos, prescriptores y candidatos, interesados en conocer información detallada sobre la prueba. Incluye una descripción de la estructura de la prueba y de las tareas que la conforman; el sistema de calificación, así como el procedimiento de administración de la prueba CCSE.\",\n        \"tipo\":\"texto\"\n      }\n    ]\n}";
         private bool dummyJson = false;
         private bool dummyPreguntas = false;
@@ -71,15 +70,13 @@ namespace elbero.Services.Sevices
                 // one.
                 var urlApi = Url;
 
-                BaseRequest br;
-
-                br = new BaseRequest()
+                var request = new BaseRequest()
                 {
                     userAgent = _deviceService.UserAgent
                 };
 
                 // The serialized request only feeds the debug log; the GET carries no body.
-                var stringRequest = ToJson(br);
+                var stringRequest = ToJson(request);
 
                 // Returns null for an empty address, which leads to the null result below instead
                 // of an error response.
@@ -267,9 +264,7 @@ namespace elbero.Services.Sevices
 
             if (dummyJson)
             {
-                string json = recom;
-
-                result = JsonConvert.DeserializeObject<RecomendacionResponse>(json);
+                result = JsonConvert.DeserializeObject<RecomendacionResponse>(recom);
             }
             else
             {

@@ -35,8 +35,7 @@ namespace elbero.Services.Sevices
 		{
 			get
 			{
-				var ws = Value as BaseResponse;
-				if (ws?.IsOk == null)
+				if (Value?.IsOk == null)
 					return base.Out;
 				else if (!Value.IsOk)
 					return EnumWebservice.Err;
@@ -48,7 +47,7 @@ namespace elbero.Services.Sevices
 		/// <summary>
 		/// The value's desc_res wins over the stored description, even when it is an empty string.
 		/// </summary>
-		public new string Description => (Value as BaseResponse)?.desc_res ?? base.Description;		
+		public new string Description => Value?.desc_res ?? base.Description;		
 
 		public AppWebServiceResponse<B> ConvertTo<B>(System.Func<T, B> converting = null) where B : BaseResponse
 		{
