@@ -96,9 +96,9 @@ namespace XamarinFormsLibrary.Behaviours
             RemoveEvent(oldValue);
             AddEvent(newValue);
 
-            if (newValue is INotifyCollectionChanged INotifChanged)
+            if (newValue is INotifyCollectionChanged notifyCollection)
             {
-                INotifChanged.CollectionChanged += NotifyCollection_CollectionChanged;
+                notifyCollection.CollectionChanged += NotifyCollection_CollectionChanged;
             }
         }
 
@@ -122,7 +122,7 @@ namespace XamarinFormsLibrary.Behaviours
             }
         }
 
-        private void Swit_Toggled(object sender, ToggledEventArgs e)
+        private void Switch_Toggled(object sender, ToggledEventArgs e)
         {
             // Switch toggles are routed into the shared logic along with their new state.
             CheckedChanged(sender, e.Value);
@@ -169,13 +169,13 @@ namespace XamarinFormsLibrary.Behaviours
             {
                 return checkBox.Checked;
             }
-            else if (item is Switch swit)
+            else if (item is Switch switchView)
             {
-                return swit.IsToggled;
+                return switchView.IsToggled;
             }
-            else if (item is TcSwitchView swit2)
+            else if (item is TcSwitchView tcSwitchView)
             {
-                return swit2.IsToggled;
+                return tcSwitchView.IsToggled;
             }
             else
             {
@@ -193,13 +193,13 @@ namespace XamarinFormsLibrary.Behaviours
             {
                 checkBox.Checked = val;
             }
-            else if (item is Switch swit)
+            else if (item is Switch switchView)
             {
-                swit.IsToggled = val;
+                switchView.IsToggled = val;
             }
-            else if (item is TcSwitchView swit2)
+            else if (item is TcSwitchView tcSwitchView)
             {
-                swit2.IsToggled = val;
+                tcSwitchView.IsToggled = val;
             }
         }
 
@@ -211,9 +211,9 @@ namespace XamarinFormsLibrary.Behaviours
         {
             if (list != null)
             {
-                if (list is INotifyCollectionChanged INotifChanged)
+                if (list is INotifyCollectionChanged notifyCollection)
                 {
-                    INotifChanged.CollectionChanged -= NotifyCollection_CollectionChanged;
+                    notifyCollection.CollectionChanged -= NotifyCollection_CollectionChanged;
                 }
 
                 foreach (var item in list)
@@ -222,13 +222,13 @@ namespace XamarinFormsLibrary.Behaviours
                     {
                         checkBox.CheckedChanged -= CheckedChanged;
                     }
-                    else if (item is Switch swit)
+                    else if (item is Switch switchView)
                     {
-                        swit.Toggled -= Swit_Toggled;
+                        switchView.Toggled -= Switch_Toggled;
                     }
-                    else if (item is TcSwitchView swit2)
+                    else if (item is TcSwitchView tcSwitchView)
                     {
-                        swit2.Toggled -= Swit_Toggled;
+                        tcSwitchView.Toggled -= Switch_Toggled;
                     }
                 }
             }
@@ -247,13 +247,13 @@ namespace XamarinFormsLibrary.Behaviours
                     {
                         checkBox.CheckedChanged += CheckedChanged;
                     }
-                    else if (item is Switch swit)
+                    else if (item is Switch switchView)
                     {
-                        swit.Toggled += Swit_Toggled;
+                        switchView.Toggled += Switch_Toggled;
                     }
-                    else if (item is TcSwitchView swit2)
+                    else if (item is TcSwitchView tcSwitchView)
                     {
-                        swit2.Toggled += Swit_Toggled;
+                        tcSwitchView.Toggled += Switch_Toggled;
                     }
                 }
             }
@@ -265,18 +265,18 @@ namespace XamarinFormsLibrary.Behaviours
         /// </summary>
         private static Behavior InitBehaviour(BindableObject bindable)
         {
-            Behavior behavor = null;
+            Behavior behavior = null;
             if (bindable is VisualElement element)
             {
-                behavor = element.Behaviors.FirstOrDefault(val => val is OptionalListBehavior);
-                if (behavor == null)
+                behavior = element.Behaviors.FirstOrDefault(val => val is OptionalListBehavior);
+                if (behavior == null)
                 {
-                    behavor = new OptionalListBehavior();
-                    element.Behaviors.Add(behavor);
+                    behavior = new OptionalListBehavior();
+                    element.Behaviors.Add(behavior);
                 }
             }
 
-            return behavor;
+            return behavior;
         }
     }
 }

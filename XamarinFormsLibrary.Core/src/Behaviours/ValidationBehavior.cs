@@ -49,13 +49,13 @@ namespace XamarinFormsLibrary.Behaviours
 
         public bool IsClean
         {
-            get { return (bool)GetValue<bool>(IsCleanProperty); }
+            get { return GetValue<bool>(IsCleanProperty); }
             set { SetValue(IsCleanProperty, value); }
         }
         private static void IsCleanChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is ValidationBehavior && newValue is bool && (bool)newValue is true)
-                ((ValidationBehavior)bindable).ToClear();
+            if (bindable is ValidationBehavior behavior && newValue is true)
+                behavior.ToClear();
         }
 
         public String PropertyName { get; set; }
@@ -139,28 +139,28 @@ namespace XamarinFormsLibrary.Behaviours
         /// </summary>
         public bool Validate()
         {
-            bool iv = true;
-            string ms = "";
-            string v = ActualValue;
+            bool valid = true;
+            string message = "";
+            string value = ActualValue;
 
             foreach (var validator in Validators)
             {
-                var isValid = validator.Check(v);
-                iv &= isValid;
+                var isValid = validator.Check(value);
+                valid &= isValid;
 
                 if (!isValid)
                 {
-                    ms = validator.Message;
+                    message = validator.Message;
                     break;
                 }
             }
 
             // Style and Message are set before IsValid, so IsValidChanged handlers already see the
             // new message and style.
-            if (!iv)
+            if (!valid)
             {
                 ApplyStyle(ErrorStyle, AssociatedObject);
-                Message = ms;
+                Message = message;
             }
             else
             {
@@ -168,8 +168,8 @@ namespace XamarinFormsLibrary.Behaviours
                 Message = "";
             }
 
-            IsValid = iv;
-            return iv;
+            IsValid = valid;
+            return valid;
         }
 
         protected override void OnAttachedTo(BindableObject bindable)
@@ -188,7 +188,7 @@ namespace XamarinFormsLibrary.Behaviours
 
             // Behaviors do not inherit the view's BindingContext, so it is copied on every change
             // to let the binding on IsClean resolve.
-            bindable.BindingContextChanged += AsosiatedObjectBindingContextChanged;
+            bindable.BindingContextChanged += AssociatedObjectBindingContextChanged;
 
             if (Group != null)
                 Group.Add(this);
@@ -208,7 +208,7 @@ namespace XamarinFormsLibrary.Behaviours
             if (ValidateMode.HasFlag(RaiseValidationType.OnGetFocus))
                 AssociatedObject.Focused -= OnUnFocused;
 
-            AssociatedObject.BindingContextChanged -= AsosiatedObjectBindingContextChanged;
+            AssociatedObject.BindingContextChanged -= AssociatedObjectBindingContextChanged;
 
             // Leaves the group and drops the reference, so reattaching needs Group to be set
             // again.
@@ -256,7 +256,7 @@ namespace XamarinFormsLibrary.Behaviours
             else if (ValidateMode.HasFlag(RaiseValidationType.OnMaxLeng) && e.PropertyName == PropertyName && ActualValue.Length == Maxlength)
                 OnUnFocused(sender, null);
         }
-        private void AsosiatedObjectBindingContextChanged(object sender, EventArgs e)
+        private void AssociatedObjectBindingContextChanged(object sender, EventArgs e)
         {
             BindingContext = this.AssociatedObject.BindingContext;
 

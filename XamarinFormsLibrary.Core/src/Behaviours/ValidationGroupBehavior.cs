@@ -33,7 +33,7 @@ namespace XamarinFormsLibrary.Behaviours
             "IsValid", typeof(bool), typeof(ValidationGroupBehavior), true, BindingMode.TwoWay, null,IsValidPropertyChanged);
         public bool IsValid
         {
-            get { return (bool)GetValue<bool>(IsValidProperty); }
+            get { return GetValue<bool>(IsValidProperty); }
             set { SetValue(IsValidProperty, value); }
         }
         /// <summary>
@@ -61,7 +61,7 @@ namespace XamarinFormsLibrary.Behaviours
         /// </summary>
         public bool IsNotValid
         {
-            get { return (bool)GetValue<bool>(IsNotValidProperty); }
+            get { return GetValue<bool>(IsNotValidProperty); }
             set
             {
                 SetValue(IsNotValidProperty, value);
@@ -73,7 +73,7 @@ namespace XamarinFormsLibrary.Behaviours
             "AllMessages", typeof(string), typeof(ValidationGroupBehavior), "", BindingMode.TwoWay);
         public string AllMessages
         {
-            get { return (string)GetValue<string>(AllMessagesProperty); }
+            get { return GetValue<string>(AllMessagesProperty); }
             set { SetValue(AllMessagesProperty, value); }
         }
 
@@ -81,7 +81,7 @@ namespace XamarinFormsLibrary.Behaviours
            "FirstMessage", typeof(string), typeof(ValidationGroupBehavior), "", BindingMode.TwoWay);
         public string FirstMessage
         {
-            get { return (string)GetValue<string>(FirstMessageProperty); }
+            get { return GetValue<string>(FirstMessageProperty); }
             set { SetValue(FirstMessageProperty, value); }
         }
 
@@ -93,13 +93,13 @@ namespace XamarinFormsLibrary.Behaviours
            "IsReload", typeof(bool), typeof(ValidationGroupBehavior), false, BindingMode.TwoWay,null, IsReloadChanged);
         public bool IsReload
         {
-            get { return (bool)GetValue<bool>(IsReloadProperty); }
+            get { return GetValue<bool>(IsReloadProperty); }
             set { SetValue(IsReloadProperty, value); }
         }
         private static void IsReloadChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is ValidationGroupBehavior && newValue is bool && (bool)newValue is true)
-                ((ValidationGroupBehavior)bindable).Update();
+            if (bindable is ValidationGroupBehavior behavior && newValue is true)
+                behavior.Update();
         }
 
         /// <summary>
@@ -110,13 +110,13 @@ namespace XamarinFormsLibrary.Behaviours
 
         public bool IsClean
         {
-            get { return (bool)GetValue<bool>(IsCleanProperty); }
+            get { return GetValue<bool>(IsCleanProperty); }
             set { SetValue(IsCleanProperty, value); }
         }
         private static void IsCleanChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is ValidationGroupBehavior && newValue is bool && (bool)newValue is true)
-                ((ValidationGroupBehavior)bindable).ToClear();
+            if (bindable is ValidationGroupBehavior behavior && newValue is true)
+                behavior.ToClear();
         }
         public event EventHandler<EventArgs<bool>> IsValidChanged;
 
@@ -132,7 +132,7 @@ namespace XamarinFormsLibrary.Behaviours
             "ErrorStyle", typeof(Style), typeof(ValidationGroupBehavior), null, BindingMode.TwoWay);
         public Style ErrorStyle
         {
-            get { return (Style)GetValue<Style>(ErrorStyleProperty); }
+            get { return GetValue<Style>(ErrorStyleProperty); }
             set { SetValue(ErrorStyleProperty, value); }
         }
 
@@ -140,7 +140,7 @@ namespace XamarinFormsLibrary.Behaviours
             "DefaultStyle", typeof(Style), typeof(ValidationGroupBehavior), null, BindingMode.TwoWay);
         public Style DefaultStyle
         {
-            get { return (Style)GetValue<Style>(DefaultStyleProperty); }
+            get { return GetValue<Style>(DefaultStyleProperty); }
             set { SetValue(DefaultStyleProperty, value); }
         }
 
@@ -168,28 +168,28 @@ namespace XamarinFormsLibrary.Behaviours
 
             _isRunning = true;
 
-            bool iv = true;
-            StringBuilder _allMessages = new StringBuilder();
-            string _firstMenssage = "";
+            bool valid = true;
+            StringBuilder allMessages = new StringBuilder();
+            string firstMessage = "";
             foreach (var validationBehavior in _validationBehaviors)
             {
                 var isValid = validationBehavior.Validate();
-                iv &= isValid;
+                valid &= isValid;
 
                 if (!isValid)
                 {
-                    _allMessages.AppendLine(validationBehavior.Message);
+                    allMessages.AppendLine(validationBehavior.Message);
                     // Keeps the first recorded message, but if a failing member's Message is
                     // empty, a later member's message can still become FirstMessage.
-                    _firstMenssage = _firstMenssage.IsNullOrEmpty()? validationBehavior.Message : _firstMenssage;
+                    firstMessage = firstMessage.IsNullOrEmpty()? validationBehavior.Message : firstMessage;
                 }
             }
 
             // IsValid is set once after the loop, so IsValidChanged and the style change happen at
             // most once per Update.
-            IsValid = iv;
-            FirstMessage = _firstMenssage;
-            AllMessages = _allMessages.ToString();
+            IsValid = valid;
+            FirstMessage = firstMessage;
+            AllMessages = allMessages.ToString();
 
             _isRunning = false;
         }
@@ -203,12 +203,12 @@ namespace XamarinFormsLibrary.Behaviours
             base.OnAttachedTo(bindable);
             // Copies the view's BindingContext so that bindings on the group's bindable properties
             // resolve against it.
-            bindable.BindingContextChanged += AsosiatedObjectBindingContextChanged;
+            bindable.BindingContextChanged += AssociatedObjectBindingContextChanged;
         }
         protected override void OnDetachingFrom(BindableObject bindable)
         {
             base.OnDetachingFrom(bindable);
-            bindable.BindingContextChanged -= AsosiatedObjectBindingContextChanged;
+            bindable.BindingContextChanged -= AssociatedObjectBindingContextChanged;
         }
         #endregion
 
@@ -233,15 +233,13 @@ namespace XamarinFormsLibrary.Behaviours
         /// </summary>
         private void RefreshStyles()
         {
-            Style style;
-
-            style = IsValid ? DefaultStyle : ErrorStyle ;
+            var style = IsValid ? DefaultStyle : ErrorStyle ;
 
             if (AssociatedObject != null && style != null)
                 AssociatedObject.Style = style;
         }
 
-        private void AsosiatedObjectBindingContextChanged(object sender, EventArgs e)
+        private void AssociatedObjectBindingContextChanged(object sender, EventArgs e)
         {
             BindingContext = AssociatedObject.BindingContext;
         }

@@ -19,12 +19,12 @@ namespace XamarinFormsLibrary.Controls
         /// <param name="val"></param>
         /// <param name="property"></param>
         /// <returns></returns>
-        public static T GetValue<T>(this BindableObject val, BindableProperty property)
+        public static T GetValue<T>(this BindableObject bindable, BindableProperty property)
         {
-            object Val = val.GetValue(property);
-            if (Val is T)
+            object value = bindable.GetValue(property);
+            if (value is T result)
             {
-                return (T)Val;
+                return result;
             }
             else
             {
@@ -37,9 +37,9 @@ namespace XamarinFormsLibrary.Controls
         /// </summary>
         /// <param name="val"></param>
         /// <param name="miliseconds"></param>
-        public static void DisabledForTime(this BindableObject val, int miliseconds)
+        public static void DisabledForTime(this BindableObject bindable, int miliseconds)
         {
-            var control = val as VisualElement;
+            var control = bindable as VisualElement;
             if (control != null)
             {
                 control.IsEnabled = false;
@@ -64,8 +64,7 @@ namespace XamarinFormsLibrary.Controls
             {
                 return default(T);
             }
-            var templatedParent = parent as Element;
-            T child = templatedParent.FindByName<T>(name);
+            T child = parent.FindByName<T>(name);
             if (child != null)
             {
                 return child;
@@ -93,13 +92,13 @@ namespace XamarinFormsLibrary.Controls
         {
             if (element != null)
             {
-                var PI = element.GetType().GetProperty("LogicalChildrenInternal",
+                var property = element.GetType().GetProperty("LogicalChildrenInternal",
                   System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
-                if (PI != null)
+                if (property != null)
                 {
-                    var logicaChildren = (IEnumerable<Element>)PI.GetValue(element);
-                    foreach (Element child in logicaChildren )
+                    var logicalChildren = (IEnumerable<Element>)property.GetValue(element);
+                    foreach (Element child in logicalChildren)
                     {
                         if (child != null && child is T)
                         {

@@ -205,7 +205,7 @@ namespace XamarinFormsLibrary.Controls
         }
         public object CommandParameter
         {
-            get { return (object)GetValue(CommandParameterProperty); }
+            get { return GetValue(CommandParameterProperty); }
             set { SetValue(CommandParameterProperty, value); }
         }
 
@@ -231,8 +231,8 @@ namespace XamarinFormsLibrary.Controls
                 LayoutChildIntoBoundingRegion(BackgroundView, rect);
             if (ProgressView != null)
             {
-                var rect2 = new Rectangle(rect.Location, new Size(WidthProgress, rect.Height));
-                LayoutChildIntoBoundingRegion(ProgressView, rect2);
+                var progressRect = new Rectangle(rect.Location, new Size(WidthProgress, rect.Height));
+                LayoutChildIntoBoundingRegion(ProgressView, progressRect);
             }
             if (ForegroundView != null)
                 LayoutChildIntoBoundingRegion(ForegroundView, rect);
@@ -392,7 +392,7 @@ namespace XamarinFormsLibrary.Controls
         {
             // The cast to object lets both branches share one type; with true the templates can
             // bind directly to CurrentStep, Steps, Title or Command on the control.
-            var bindingContext = BindingContextToParentView ? this : (object)BindingContext;
+            var bindingContext = BindingContextToParentView ? this : BindingContext;
             if (ForegroundView != null)
                 ForegroundView.BindingContext = bindingContext;
             if (BackgroundView != null)

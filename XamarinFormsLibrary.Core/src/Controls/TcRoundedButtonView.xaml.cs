@@ -82,7 +82,7 @@ namespace XamarinFormsLibrary.Controls
 		}
 		public object CommandParameter
 		{
-			get { return (object)GetValue(CommandParameterProperty); }
+			get { return GetValue(CommandParameterProperty); }
 			set { SetValue(CommandParameterProperty, value); }
 		}
 		public int CornerRadius

@@ -385,7 +385,7 @@ namespace XamarinFormsLibrary.Controls
             var scale = 0d;
 
             _gridBotton.Measure(Width, Height, MeasureFlags.IncludeMargins);
-            var seperatorSize = SeparatorView?.Measure(Width, Height, MeasureFlags.IncludeMargins)
+            var separatorSize = SeparatorView?.Measure(Width, Height, MeasureFlags.IncludeMargins)
                                 ?? new SizeRequest(Size.Zero);
 
             if (!IsMaximizedBottonView)
@@ -395,11 +395,11 @@ namespace XamarinFormsLibrary.Controls
             }
 
             // Make sure the botton view doesn't go beyond the bottom of the screen
-            if (topY + seperatorSize.Request.Height > Height)
+            if (topY + separatorSize.Request.Height > Height)
             {
                 // Example: Height 800, a top view of 790 and a separator of 40 give topY 760, so
                 // the separator stays fully inside the layout.
-                topY = Height - seperatorSize.Request.Height;
+                topY = Height - separatorSize.Request.Height;
             }
 
             if (IsMaximizedBottonView)

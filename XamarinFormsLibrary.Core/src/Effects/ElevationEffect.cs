@@ -52,11 +52,10 @@ namespace XamarinFormsLibrary.Effects
             var view = bindable as VisualElement;
             // Any VisualElement qualifies, not only views, and CreateEffectIfNotExists keeps a
             // single ElevationEffect per element however often the value changes.
-            if (view != null && newValue is float)
+            if (view != null && newValue is float elevation)
             {
-                var color = (float)newValue;
                 view.CreateEffectIfNotExists<ElevationEffect>();
-                SetElevation(view, color);
+                SetElevation(view, elevation);
             }
 
         }

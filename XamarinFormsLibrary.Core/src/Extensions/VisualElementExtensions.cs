@@ -68,13 +68,13 @@ namespace XamarinFormsLibrary.Extensions
         /// <returns>Efecto creado</returns>
         public static T CreateEffectIfNotExists<T>(this VisualElement view) where T : Effect, new()
         {
-            var getEfect = view.GetSafeEffect<T>();
-            if (view != null && getEfect == null)
+            var effect = view.GetSafeEffect<T>();
+            if (view != null && effect == null)
             {
-                getEfect = new T();
-                view.Effects.Add(getEfect);
+                effect = new T();
+                view.Effects.Add(effect);
             }
-            return getEfect;
+            return effect;
         }
 
         /// <summary>
@@ -86,11 +86,11 @@ namespace XamarinFormsLibrary.Extensions
         {
             if (view != null)
             {
-                var getEfect = view.GetSafeBehavior<T>();
-                if (getEfect == null)
+                var behavior = view.GetSafeBehavior<T>();
+                if (behavior == null)
                 {
-                    getEfect = new T();
-                    view.Behaviors.Add(getEfect);
+                    behavior = new T();
+                    view.Behaviors.Add(behavior);
                 }
             }
         }

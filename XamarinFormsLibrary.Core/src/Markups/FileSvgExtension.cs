@@ -74,8 +74,7 @@ namespace XamarinFormsLibrary.Markups
                         }
                     }
 
-                    var file = ImageSource.FromFile(path) as FileImageSource;
-                    return file;
+                    return ImageSource.FromFile(path) as FileImageSource;
                 }
                 catch (Exception ex)
                 {

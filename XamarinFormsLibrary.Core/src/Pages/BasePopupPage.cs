@@ -346,8 +346,7 @@ namespace XamarinFormsLibrary.Pages
         {
             if (ContentTemplate != null)
             {
-                var _view = ContentTemplate.CreateContent() as View;
-                Content = _view;
+                Content = ContentTemplate.CreateContent() as View;
             }
         }
 

@@ -23,12 +23,12 @@ namespace XamarinFormsLibrary.Pages
         /// </summary>
         public static async Task<LoadingModalPage> Show(string menssage, ResourceDictionary configure = null)
         {
-            var x = new LoadingModalPage(configure)
+            var page = new LoadingModalPage(configure)
             {
                 Mensaje = menssage
             };
-            await PopupNavigation.Instance.PushAsync(x);
-            return x;
+            await PopupNavigation.Instance.PushAsync(page);
+            return page;
         }
 
         /// <summary>

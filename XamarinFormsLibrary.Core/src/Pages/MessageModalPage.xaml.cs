@@ -43,7 +43,7 @@ namespace XamarinFormsLibrary.Pages {
             string titleButtonOk, string titlebuttonCancel,
             Action<bool> response, ResourceDictionary configure = null) {
 
-            var modal_page = new MessageModalPage (configure) {
+            var modalPage = new MessageModalPage (configure) {
 
                 Mensaje = message,
                 Titulo = title,
@@ -52,8 +52,8 @@ namespace XamarinFormsLibrary.Pages {
                 Respuesta = response
             };
 
-            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync (modal_page, true);
-            return modal_page;
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync (modalPage, true);
+            return modalPage;
 
         }
 

@@ -56,11 +56,11 @@ namespace XamarinFormsLibrary.Services
 		      {
                   await ImageService.Instance.LoadCompiledResource(name).PreloadAsync();
 		      }
-		      catch (Exception exсeption)
+		      catch (Exception exception)
 		      {
 		        if (ShowLogMessage)
 		        {
-		          LogService.WriteLine(exсeption);
+		          LogService.WriteLine(exception);
 		        }
 		      }
 		    }
@@ -82,11 +82,11 @@ namespace XamarinFormsLibrary.Services
                     await ImageService.Instance.LoadUrl(name).PreloadAsync();
                     return true;
                 }
-                catch (Exception exсeption)
+                catch (Exception exception)
                 {
                     if (ShowLogMessage)
                     {
-                        LogService.WriteLine(exсeption);
+                        LogService.WriteLine(exception);
                     }
                 }
             }
@@ -115,11 +115,11 @@ namespace XamarinFormsLibrary.Services
 
               result = true;
             }
-            catch (Exception exсeption)
+            catch (Exception exception)
             {
               if (ShowLogMessage)
               {
-                LogService.WriteLine(exсeption);
+                LogService.WriteLine(exception);
               }
             }
           }

@@ -37,9 +37,9 @@ namespace XamarinFormsLibrary.Services
 
                 IsLocationAvailable = loc != null;
             }
-            catch (Exception exсeption)
+            catch (Exception exception)
             {
-                LogService.WriteLine(exсeption);
+                LogService.WriteLine(exception);
                 IsLocationAvailable = false;
                 //ошибка геолокации
             }

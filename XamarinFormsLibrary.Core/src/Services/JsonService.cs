@@ -27,9 +27,9 @@ namespace XamarinFormsLibrary.Services
             {
                 return JsonConvert.DeserializeObject<T>(json, setting);
             }
-            catch(Exception exсeption)
+            catch(Exception exception)
             {
-                LogService.WriteLine($"Err deserialize {nameof(T)} appSettings: {json}; err: {exсeption}");
+                LogService.WriteLine($"Err deserialize {nameof(T)} appSettings: {json}; err: {exception}");
                 
             }
 

@@ -12,7 +12,7 @@ namespace XamarinFormsLibrary.Services
 
 		public static string NameApp { get; set; } = "";
 
-		static StringBuilder _buider = new StringBuilder();
+		static StringBuilder _builder = new StringBuilder();
 
 		public static void WriteLine(Exception e) => WriteLine(e?.ToString() ?? "");
 
@@ -24,10 +24,10 @@ namespace XamarinFormsLibrary.Services
 		public static void WriteLine(string format, params object[] args)
 		{
 			string message = string.Format(format, args);
-			lock (_buider)
+			lock (_builder)
 			{
-				_buider.AppendLine(message);
-				_buider.AppendLine();
+				_builder.AppendLine(message);
+				_builder.AppendLine();
 			}
 			if (ShowTrace)
 			{
@@ -36,8 +36,8 @@ namespace XamarinFormsLibrary.Services
 		}
 
 		public static void Clear() {
-			lock (_buider) _buider.Clear();
+			lock (_builder) _builder.Clear();
 		}
-		public static string AllMessages { get { lock (_buider) return _buider.ToString(); } }
+		public static string AllMessages { get { lock (_builder) return _builder.ToString(); } }
 	}
 }
