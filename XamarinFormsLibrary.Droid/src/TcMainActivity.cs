@@ -114,7 +114,7 @@ namespace XamarinFormsLibrary.Droid
                         if (!md.IsPresented)
                         {
                             // Si es pila de navegacion solo aqui se puede seguir retrocediendo
-                            if (md.Detail is NavigationPage navetaionMenu && navetaionMenu.Navigation.NavigationStack.Count != 1)
+                            if (md.Detail is NavigationPage navigationMenu && navigationMenu.Navigation.NavigationStack.Count != 1)
                             {
                                 base.OnBackPressed();
                                 return;
@@ -175,7 +175,7 @@ namespace XamarinFormsLibrary.Droid
             }
         }
 
-        internal void setBackCommand()
+        internal void SetBackCommand()
         {
             var toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
 
@@ -196,10 +196,10 @@ namespace XamarinFormsLibrary.Droid
             }
 
             // Si estamos en un navigation tipo MD mostrar el menu al presionar el back del sistema
-            var maser = GetMasterDetailPageIfExist();
-            if (maser != null)
+            var masterDetail = GetMasterDetailPageIfExist();
+            if (masterDetail != null)
             {
-                maser.IsPresented = true;
+                masterDetail.IsPresented = true;
                 return;
             }
 
@@ -252,17 +252,17 @@ namespace XamarinFormsLibrary.Droid
             MasterDetailPage response = null;
             if (!TcApp.Current.Navigation.IsPreviousPages)
             {
-                Page action = TcApp.Current.Navigation.PageRoot;
-                while (action != null)
+                Page page = TcApp.Current.Navigation.PageRoot;
+                while (page != null)
                 {
-                    if (action is MasterDetailPage isMenu)
+                    if (page is MasterDetailPage menu)
                     {
-                        action = null;
-                        response = isMenu;
+                        page = null;
+                        response = menu;
                         continue;
                     }
 
-                    action = action.Parent as Page;
+                    page = page.Parent as Page;
                 }
             }
 

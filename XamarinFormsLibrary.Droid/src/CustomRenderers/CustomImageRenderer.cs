@@ -49,15 +49,15 @@ namespace XamarinFormsLibrary.Droid.CustomRenderers
         {
             if (view == null) return;
 
-            if (view.Source != null && view.Source is FileImageSource)
+            if (view.Source is FileImageSource fileSource)
             {
-                string fileName = ((FileImageSource)view.Source).File;
+                string fileName = fileSource.File;
 
                 int resId = global::Xamarin.Forms.Platform.Android.ResourceManager.GetDrawableByName(fileName);
-                NinePatch np = CreateFixedNinePatch(resId, fileName);
-                if (np != null)
+                NinePatch ninePatch = CreateFixedNinePatch(resId, fileName);
+                if (ninePatch != null)
                 {
-                    NinePatchDrawable drawable = new NinePatchDrawable(global::Android.App.Application.Context.Resources, np);
+                    NinePatchDrawable drawable = new NinePatchDrawable(global::Android.App.Application.Context.Resources, ninePatch);
                     // FitXy lets the nine-patch stretch to the full view bounds instead of keeping
                     // the bitmap's aspect ratio.
                     this.Control.SetScaleType(ImageView.ScaleType.FitXy);
@@ -79,13 +79,13 @@ namespace XamarinFormsLibrary.Droid.CustomRenderers
         /// </summary>
         public NinePatch CreateFixedNinePatch(int resId, string fileName)
         {
-            var drawable = BitmapFactory.DecodeResource(global::Android.App.Application.Context.Resources, resId);
-            if (drawable != null)
+            var bitmap = BitmapFactory.DecodeResource(global::Android.App.Application.Context.Resources, resId);
+            if (bitmap != null)
             {
-                byte[] chunk = drawable.GetNinePatchChunk();
+                byte[] chunk = bitmap.GetNinePatchChunk();
                 bool isValid = global::Android.Graphics.NinePatch.IsNinePatchChunk(chunk);
                 if (isValid)
-                    return new NinePatch(drawable, chunk, fileName);
+                    return new NinePatch(bitmap, chunk, fileName);
             }
             return null;
         }

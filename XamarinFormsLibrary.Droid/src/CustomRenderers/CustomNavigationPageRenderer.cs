@@ -53,8 +53,7 @@ namespace XamarinFormsLibrary.Droid.CustomRenderers
                 var toolbarView = FindViewById(Resource.Id.toolbar);
                 if (toolbarView is Toolbar toolbar)
                 {
-                    // The cast throws if the loaded drawable is not a BitmapDrawable.
-                    var iconDrawable = (BitmapDrawable)await img.LoadDrawableAsync(Context);
+                    var iconDrawable = await img.LoadDrawableAsync(Context);
                     toolbar.NavigationIcon = iconDrawable;
                 }
                 _isSearchDrawableArrow = false;
@@ -68,10 +67,10 @@ namespace XamarinFormsLibrary.Droid.CustomRenderers
             if (e.PropertyName == NavigationPage.TitleIconProperty.PropertyName || e.PropertyName == NavigationPage.CurrentPageProperty.PropertyName)
                 SetImageIcon(NavigationPage.GetTitleIcon(Element?.CurrentPage));
             else if (e.PropertyName == Page.IconProperty.PropertyName)
-                SetDrawerArrow(((NavigationPage)Element)?.Icon);
+                SetDrawerArrow(Element?.Icon);
         }
 
-        async void SetImageIcon(ImageSource val)
+        async void SetImageIcon(ImageSource source)
         {
             var toolbarIcon = FindViewById<ImageView>(Resource.Id.toolbarIcon);
 
@@ -81,16 +80,16 @@ namespace XamarinFormsLibrary.Droid.CustomRenderers
                 // source is null.
                 toolbarIcon.Visibility = ViewStates.Gone;
 
-                if (val != null)
+                if (source != null)
                 {
-                    var imageDrawable = (BitmapDrawable)await val.LoadDrawableAsync(Context);
+                    var imageDrawable = await source.LoadDrawableAsync(Context);
 
                     if (imageDrawable != null)
                     {
                         toolbarIcon.SetImageDrawable(imageDrawable);
                     }
 
-                    toolbarIcon.Visibility = val != null ? ViewStates.Visible : ViewStates.Gone;
+                    toolbarIcon.Visibility = source != null ? ViewStates.Visible : ViewStates.Gone;
                 }
 
             }

@@ -4,11 +4,11 @@ using AndroidX.AppCompat.Widget;
 using Android.Widget;
 using XamarinFormsLibrary.Extensions;
 using Xamarin.Forms.Platform.Android;
-using ResolutionGroupName = XamarinFormsLibrary.Effects;
-using ChangeColor = XamarinFormsLibrary.Droid.Effects;
+using FormsEffects = XamarinFormsLibrary.Effects;
+using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 using Android.Runtime;
 
-[assembly: Xamarin.Forms.ExportEffect(typeof(ChangeColor.ChangeColorSwitchEffect), nameof(ChangeColor.ChangeColorSwitchEffect))]
+[assembly: Xamarin.Forms.ExportEffect(typeof(DroidEffects.ChangeColorSwitchEffect), nameof(DroidEffects.ChangeColorSwitchEffect))]
 
 namespace XamarinFormsLibrary.Droid.Effects
 {
@@ -22,13 +22,11 @@ namespace XamarinFormsLibrary.Droid.Effects
 
         protected override void OnAttached()
         {
-            var OSVersion = (int)Build.VERSION.SdkInt;
-
-            if (OSVersion >= 16)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean)
             {
-                _thumbColor = Element.GetValue(ResolutionGroupName.ChangeColorSwitchEffect.ThumbColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
-                _falseColor = Element.GetValue(ResolutionGroupName.ChangeColorSwitchEffect.FalseColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
-                _trueColor = Element.GetValue(ResolutionGroupName.ChangeColorSwitchEffect.TrueColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                _thumbColor = Element.GetValue(FormsEffects.ChangeColorSwitchEffect.ThumbColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                _falseColor = Element.GetValue(FormsEffects.ChangeColorSwitchEffect.FalseColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                _trueColor = Element.GetValue(FormsEffects.ChangeColorSwitchEffect.TrueColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
                 Control.ThumbDrawable.SetColorFilter(_thumbColor, PorterDuff.Mode.Multiply);
                 Control.CheckedChange += OnCheckedChange;
                 SetColor(Control.Checked);
@@ -38,9 +36,7 @@ namespace XamarinFormsLibrary.Droid.Effects
 
         protected override void OnDetached()
         {
-            var OSVersion = (int)Build.VERSION.SdkInt;
-
-            if (OSVersion >= 16)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean)
             {
                 Control.CheckedChange -= OnCheckedChange;
             }

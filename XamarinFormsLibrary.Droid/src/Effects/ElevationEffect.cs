@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Webkit;
 using System;
 using System.ComponentModel;
-using ResolutionGroupName = XamarinFormsLibrary.Effects;
+using FormsEffects = XamarinFormsLibrary.Effects;
 using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 using XamarinFormsLibrary.Controls;
 
@@ -18,7 +18,7 @@ namespace XamarinFormsLibrary.Droid.Effects
     {
         protected override void OnAttached()
         {
-            SetElevation(Element.GetValue<float>(ResolutionGroupName.ElevationEffect.ElevationProperty));
+            SetElevation(Element.GetValue<float>(FormsEffects.ElevationEffect.ElevationProperty));
         }
 
         protected override void OnDetached()
@@ -30,9 +30,9 @@ namespace XamarinFormsLibrary.Droid.Effects
         {
             base.OnElementPropertyChanged(args);
 
-            if (args.PropertyName.Equals(ResolutionGroupName.ElevationEffect.ElevationProperty.PropertyName))
+            if (args.PropertyName.Equals(FormsEffects.ElevationEffect.ElevationProperty.PropertyName))
             {
-                SetElevation(Element.GetValue<float>(ResolutionGroupName.ElevationEffect.ElevationProperty));
+                SetElevation(Element.GetValue<float>(FormsEffects.ElevationEffect.ElevationProperty));
             }
         }
 

@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using XamarinFormsLibrary.Extensions;
 using Xamarin.Forms.Platform.Android;
-using ResolutionGroupName = XamarinFormsLibrary.Effects;
+using FormsEffects = XamarinFormsLibrary.Effects;
 using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 
 [assembly: Xamarin.Forms.ExportEffect(typeof(DroidEffects.StatusBarEffect), nameof(DroidEffects.StatusBarEffect))]
@@ -18,15 +18,13 @@ namespace XamarinFormsLibrary.Droid.Effects
     {
         protected override void OnAttached()
         {
-            var OSVersion = (int)Build.VERSION.SdkInt;
-
-            if (OSVersion >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
-                var effect = (ResolutionGroupName.StatusBarEffect)Element.Effects.FirstOrDefault(e => e is ResolutionGroupName.StatusBarEffect);
+                var effect = (FormsEffects.StatusBarEffect)Element.Effects.FirstOrDefault(e => e is FormsEffects.StatusBarEffect);
 
                 if (effect != null)
                 {                        
-                    var colors = Element.GetValue(ResolutionGroupName.StatusBarEffect.BackgroundColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
+                    var colors = Element.GetValue(FormsEffects.StatusBarEffect.BackgroundColorProperty).Convert(default(Xamarin.Forms.Color)).ToAndroid();
                     var currentWindow = GetCurrentWindow();
                     currentWindow?.SetStatusBarColor(colors);
                 }

@@ -3,7 +3,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Webkit;
 using Xamarin.Forms;
-using ResolutionGroupName = XamarinFormsLibrary.Effects;
+using FormsEffects = XamarinFormsLibrary.Effects;
 using DroidEffects = XamarinFormsLibrary.Droid.Effects;
 
 [assembly: Xamarin.Forms.ExportEffect(typeof(DroidEffects.WebViewEffect), nameof(DroidEffects.WebViewEffect))]
@@ -16,9 +16,7 @@ namespace XamarinFormsLibrary.Droid.Effects
     {
         protected override void OnAttached()
         {
-            var OSVersion = (int)Build.VERSION.SdkInt;
-
-            if (OSVersion < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
@@ -39,14 +37,12 @@ namespace XamarinFormsLibrary.Droid.Effects
         {
             base.OnElementPropertyChanged(args);
 
-            var OSVersion = (int)Build.VERSION.SdkInt;
-
-            if (OSVersion < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
 
-            if (args.PropertyName.Equals(ResolutionGroupName.WebViewEffect.TrustSslProperty.PropertyName))
+            if (args.PropertyName.Equals(FormsEffects.WebViewEffect.TrustSslProperty.PropertyName))
             {
                 ActualizeTrustSsl();
             }
@@ -61,14 +57,12 @@ namespace XamarinFormsLibrary.Droid.Effects
 
         void ActualizeTrustSsl()
         {
-            var OSVersion = (int)Build.VERSION.SdkInt;
-
-            if (OSVersion < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
 
-            var toTrust = ResolutionGroupName.WebViewEffect.GetTrustSsl(Element);
+            var toTrust = FormsEffects.WebViewEffect.GetTrustSsl(Element);
             if (Control?.WebViewClient is TrustSsl trustSsl)
             {
                 var webView = Element;
@@ -83,20 +77,19 @@ namespace XamarinFormsLibrary.Droid.Effects
 
         void WebviewFormsNavigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
         {
-            var OSVersion = (int)Build.VERSION.SdkInt;
-            if (OSVersion < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
             
-            var toTrust = ResolutionGroupName.WebViewEffect.GetTrustSsl(Element);
+            var toTrust = FormsEffects.WebViewEffect.GetTrustSsl(Element);
 
             if (!toTrust)
                 return;
 
             if (!(Control?.WebViewClient is TrustSsl))
             {
-                Control.SetWebViewClient(new Effects.TrustSsl());
+                Control.SetWebViewClient(new TrustSsl());
                 ActualizeTrustSsl();
             }
         }

@@ -86,12 +86,12 @@ namespace XamarinFormsLibrary.Droid.Extensions
             // the status bar nor the virtual navigation bar (when it is displayed)
             int statusbarHeight = ServiceForDevice.GetStatusBarHeight(context);
 
-            int NavigationBarHeight = ServiceForDevice.GetNavigationBarHeight(context);
+            int navigationBarHeight = ServiceForDevice.GetnavigationBarHeight(context);
             // A difference of 0, or one equal to the navigation bar, means the display height
             // still includes the status bar, so it is subtracted. For example, physical 2340,
             // display 2214, navigation bar 126 and status bar 63 give 2151.
             int heightDifference = physicalHeight - height;
-            if (heightDifference == 0 || heightDifference == NavigationBarHeight)
+            if (heightDifference == 0 || heightDifference == navigationBarHeight)
             {
                 height -= statusbarHeight;
             }

@@ -21,8 +21,8 @@ namespace XamarinFormsLibrary.Droid.Extensions
 
             renderer.Tracker.UpdateLayout();
 
-            var masLay = new ViewGroup.LayoutParams((int)size.Width, (int)size.Height);
-            viewAndroid.LayoutParameters = masLay;
+            var layoutParams = new ViewGroup.LayoutParams((int)size.Width, (int)size.Height);
+            viewAndroid.LayoutParameters = layoutParams;
 
             view.Layout(size);
             viewAndroid.Layout(0, 0, (int)view.WidthRequest, (int)view.HeightRequest);
