@@ -16,7 +16,7 @@ namespace XamarinFormsLibrary.Controls
         ///  метод безопасного приведения для GetValue
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="val"></param>
+        /// <param name="bindable"></param>
         /// <param name="property"></param>
         /// <returns></returns>
         public static T GetValue<T>(this BindableObject bindable, BindableProperty property)
@@ -35,7 +35,7 @@ namespace XamarinFormsLibrary.Controls
         /// <summary>
         ///  отключение кнопок на определенное время
         /// </summary>
-        /// <param name="val"></param>
+        /// <param name="bindable"></param>
         /// <param name="miliseconds"></param>
         public static void DisabledForTime(this BindableObject bindable, int miliseconds)
         {
