@@ -86,7 +86,7 @@ namespace XamarinFormsLibrary.Droid.Extensions
             // the status bar nor the virtual navigation bar (when it is displayed)
             int statusbarHeight = ServiceForDevice.GetStatusBarHeight(context);
 
-            int navigationBarHeight = ServiceForDevice.GetnavigationBarHeight(context);
+            int navigationBarHeight = ServiceForDevice.GetNavigationBarHeight(context);
             // A difference of 0, or one equal to the navigation bar, means the display height
             // still includes the status bar, so it is subtracted. For example, physical 2340,
             // display 2214, navigation bar 126 and status bar 63 give 2151.
